@@ -1,0 +1,12 @@
+using Ixvera.Proglibs.ao;
+
+namespace Ixvera.Ctlrsvc.Config2
+{
+    public enum LicenseActivationState
+    {
+        None,
+        Inactive,
+        Active,
+        Disabled
+    }
+}
