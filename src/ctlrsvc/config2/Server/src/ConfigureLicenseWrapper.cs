@@ -15,6 +15,7 @@ namespace Ixvera.Ctlrsvc.Config2
     {
         Flexlm,
         Codemeter,
+        WIBU = Flexlm,
     }
 
     internal enum LocateMode

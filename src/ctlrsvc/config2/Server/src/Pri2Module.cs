@@ -53,6 +53,13 @@ namespace Ixvera.Ctlrsvc.Config2
 			base.ConfirmStart();
 		}
 
+		protected override void Stop()
+		{
+			Dus.Trace2();
+			mConfigServer.OnPri2Stop();
+			base.ConfirmStop();
+		}
+
 		protected override void Disconnect()
 		{
 			Dus.Trace2();
