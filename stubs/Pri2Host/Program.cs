@@ -23,6 +23,14 @@ namespace Ixvera.Pri2Host
 		/// <summary>Sets the environment and runs the module up to Start; null while there is no module to run.</summary>
 		public static Pri2Runner Boot()
 		{
+			SetEnvironment();
+			Console.Error.WriteLine("[PRI2] no module to run yet");
+			return null;
+		}
+
+		/// <summary>Points OCEROOT at the shipped data and OCETEMP at a temporary folder, unless they are set.</summary>
+		public static void SetEnvironment()
+		{
 			if (Environment.GetEnvironmentVariable("OCEROOT") == null)
 			{
 				Environment.SetEnvironmentVariable("OCEROOT", Path.Combine(AppContext.BaseDirectory, "data"));
@@ -33,8 +41,6 @@ namespace Ixvera.Pri2Host
 				Directory.CreateDirectory(temp);
 				Environment.SetEnvironmentVariable("OCETEMP", temp);
 			}
-			Console.Error.WriteLine("[PRI2] no module to run yet");
-			return null;
 		}
 	}
 }

@@ -453,6 +453,9 @@ namespace Ixvera.Ctlrsvc.Config2
                 AttributeItem att_3 = new AttributeItem();
                 att_3.Id = ATTR_AVAILABLE;
 
+                att_1.Properties = new AttributeProperties();
+                att_2.Properties = new AttributeProperties();
+                att_3.Properties = new AttributeProperties();
                 att_1.Properties.Access = AccessType.RW_ALL;
                 att_2.Properties.Access = AccessType.RW_ALL;
                 att_3.Properties.Access = AccessType.RW_ALL;
@@ -514,6 +517,9 @@ namespace Ixvera.Ctlrsvc.Config2
                 AttributeItem att_3 = new AttributeItem();
                 att_3.Id = ATTR_AVAILABLE;
                 
+                att_1.Properties = new AttributeProperties();
+                att_2.Properties = new AttributeProperties();
+                att_3.Properties = new AttributeProperties();
                 att_1.Properties.Access = AccessType.RW_ALL;
                 att_2.Properties.Access = AccessType.RW_ALL;
                 att_3.Properties.Access = AccessType.RW_ALL;

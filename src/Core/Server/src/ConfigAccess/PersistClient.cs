@@ -1,18 +1,11 @@
-using Ixvera.IFace.Databasi;
-using Ixvera.IFace.Imagemodifyi;
 using Ixvera.IFace.Persisti;
 using Ixvera.IFace.Systemconfig;
 using Ixvera.ctlrsvc.Persist.Core;
 using Ixvera.ctlrsvc.Persist.Types;
-using Ixvera.ctlrsvc.Persist.Transport;
-using Ixvera.Data.Types;
 using Ixvera.Proglibs.Dus;
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
-using Ixvera.Shared.Ctlrsvc.Impulse;
-using Ixvera.IFace.Optionsfilei;
-using Ixvera.ctlrsvc.Config.Common;
 
 namespace Ixvera.Ctlrsvc.Config2
 {
@@ -498,13 +491,13 @@ namespace Ixvera.Ctlrsvc.Config2
                     {
                         Backup = BackupType.Attribute,
                     };
-                    var dongleAttr = dongleRes.CreateChildResource(Persist.Types.ResourceIdentifier.RES_DEVICE_LICENSE_TYPE, cprop, out success);
+                    var dongleAttr = dongleRes.CreateChildResource(ctlrsvc.Persist.Types.ResourceIdentifier.RES_DEVICE_LICENSE_TYPE, cprop, out success);
                     if (success)
                     {
                         Dus.Trace2("Create attribute");
                         success = dongleAttr.CreateAttribute(new AttributeItem
                         {
-                            Id = Persist.Types.AttributeIdentifier.ATTR_LICENSE_NAME,
+                            Id = ctlrsvc.Persist.Types.AttributeIdentifier.ATTR_LICENSE_NAME,
                             Properties =
                                 PersistProperties.CreateDefaultAttributeProperties(
                                     AccessType.CurrentLevelOnly,
@@ -513,6 +506,7 @@ namespace Ixvera.Ctlrsvc.Config2
                                     false),
                             Value = licenseName.ToString()
                         });
+                        success &= dongleRes.AddChildResource(dongleAttr);
                     }
                 }
             }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Ixvera.IFace.Persisti;
 using Ixvera.Proglibs.Dus;
-using Ixvera.Ctlrsvc.Persist;
 using Ixvera.ctlrsvc.Persist.Core;
 using Ixvera.ctlrsvc.Persist.Types;
 
@@ -105,8 +104,6 @@ namespace Ixvera.Ctlrsvc.Config2
                     mEnabledFeatures.Remove(fullyQualifiedFeature);
                     mDisabledFeatures.Add(fullyQualifiedFeature, container);
                 }
-
-                result = true;
             }
 
             Dus.Trace2(string.Format("Disabled feature:{0} {1}", fullyQualifiedFeature, result));

@@ -58,7 +58,7 @@ namespace Ixvera.Ctlrsvc.Config2
 				string stringAttribute = this.mResSystemConfig.GetStringAttribute(872);
 				if (stringAttribute != "0")
 				{
-					return PersistClient.SerialStringToNumber(stringAttribute) + PersistClient.SerialNumberPrefix(this.GetProductName());
+					return PersistClient.SerialStringToNumber(stringAttribute) + this.SerialNumberPrefix(this.GetProductName());
 				}
 				Dus.Trace2("Serial number in string is 0, returning int version of it.");
 				return PersistClient.SerialStringToNumber(stringAttribute);
