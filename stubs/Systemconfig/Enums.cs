@@ -105,3 +105,66 @@ namespace Ixvera.IFace.Systemconfig
 		SheetOrderUndefined = FaceDown, SheetOrderNormal = FaceUp, SheetOrderReverse = LastFaceDown, ascending = SheetOrderNormal,
 	}
 }
+
+namespace Ixvera.IFace.Systemconfig
+{
+	public enum MriInfo
+	{
+		Available, Module, InputTray, OutputTray, WasteBin, Controller, Unavailable, MriInfoEngine,
+		MriInfoModule = Module, MriInfoInputTray = InputTray, MriInfoOutputTray = OutputTray, MriInfoWasteBin = WasteBin,
+		MriInfoController = Controller, MriInfoUnknown = Unavailable,
+	}
+
+	public enum ModulePosition { undefined, ModulePositionImposition }
+
+	// One member per moduletype of system_capabilities.xml.
+	public enum ModuleType { undefined, stackerStapler, printer, input, output, scanner, puncher, punchkit }
+
+	public enum WasteType { undefined, toner }
+
+	public enum MediaKind { NORMAL, INSERT, NORMAL_NON_TAB, COATED, TAB, TRANSPARENT }
+	public enum MediaFeedDirection { Undefined, SEF, LEF }
+
+	public enum Consumable
+	{
+		Toner_c, Toner_m, Toner_y, Toner_k1, Toner_k2, Staple_1, Staple_2, Glue, Ink_c, Ink_m, Ink_y, Ink_k, Ink_micr,
+		Colorgrip, Ink_optional1, Ink_optional2, Pml, Conditioning_water, Tissues_left, Tissues_right, Relative_humidity,
+		Cleanweb, Wire,
+	}
+
+	public enum FinishingActionType { Punch, Crease }
+	public enum FinishingActionValue { CreaseOn, CreaseOff, Custom, Unprunched, TwoHole, ThreeHole, FourHole, Mixed }
+	public enum StopBoundaryWhenFull { no, yes }
+
+	public enum PrintResolution
+	{
+		R300x300DPI, R302x300DPI, R445x300DPI, R450x300DPI, R445x600DPI, R450x600DPI, R564x600DPI, R600x600DPI, R604x600DPI,
+		R1200x1200DPI, R600x1200DPI, R600x2400DPI,
+	}
+
+	public enum PrintingMode { ALL, SIMPLEX, DUPLEX }
+	public enum Printer { Color, BlackWhite }
+	public enum Scanner { ModuleScannerColor, ModuleScannerBw }
+	public enum CommitResult { cfg_not_changed, cfg_rejected, cfg_changed }
+	public enum PowersavingDevice { None, Nip, Thm }
+	public enum SecurityLevel { Unknown }
+
+	// Codemeter is the licence type that the insurance (VolumePac) start-up waits for.
+	public enum LicenseType { WIBU, CODEMETER, CODEMETER_LICENSING = CODEMETER, LicenseTypeInsurance = CODEMETER }
+
+	public enum ActivationState { None, Inactive, Active, Disabled, Enabled = Active, UserDisabled = Disabled }
+	public enum LicenseNotice { NFR, Demonstration, Resale }
+
+	public enum LicenseInstallResult
+	{
+		applicable, error_io, invalid, internal_error, success, unknown, validation_error, invalid_format,
+		LicenseInstallResult_SUCCESS = success, OperationResultOk = success, OperationResultInternalFailure = internal_error,
+	}
+
+	public enum LicenseSummaryFileCreationResult
+	{
+		Success, Unknown, BaseLicenseRequired, DongleNotFound, GenerationFailure, EKomUserDataMissingFailure, Ok = Success,
+	}
+
+	public enum SummaryFileType { WIBU, EKOM, ContextLicense }
+}

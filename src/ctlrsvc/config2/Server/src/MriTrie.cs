@@ -103,7 +103,7 @@ namespace Ixvera.Ctlrsvc.Config2
 					 * leafs with that configuration (which are all of Node1's children).
 					 * partialMatch can then lookup {Node1,0} if its exists.
 					 */
-					if (mode != LocateMode.LOCATE_EXACT || 
+					if (mode != LocateMode.LOCATE_PARTIAL || 
 	                    locateIndex == -1 || 
 	                    !(mNodes.ElementAt(locateIndex).Node.configuredResource != null &&
 	                        mNodes.ElementAt(locateIndex).Node.configuredResource.GetMriInfo() != MriInfo.Available)
