@@ -152,7 +152,7 @@ namespace Ixvera.IFace.Systemconfig
 	// Codemeter is the licence type that the insurance (VolumePac) start-up waits for.
 	public enum LicenseType { WIBU, CODEMETER, CODEMETER_LICENSING = CODEMETER, LicenseTypeInsurance = CODEMETER }
 
-	public enum ActivationState { None, Inactive, Active, Disabled, Enabled = Active, UserDisabled = Disabled }
+	public enum ActivationState { None, Inactive, Active, Disabled, Enabled = Active, UserDisabled = Inactive }
 	public enum LicenseNotice { NFR, Demonstration, Resale }
 
 	public enum LicenseInstallResult

@@ -1,4 +1,3 @@
-using Persist.Core;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,9 +6,8 @@ using System.Collections.Concurrent;
 using System.Security.Cryptography;
 using Ixvera.IFace.Licenses;
 using Ixvera.IFace.Systemconfig;
-using Wso.Wso;
 using Ixvera.Proglibs.Dus;
-using Persist.CSharp2;
+using Ixvera.Proglibs.Registry;
 using System.Timers;
 using Ixvera.IFace.AO;
 using Ionic.Zip;
@@ -56,20 +54,20 @@ namespace Ixvera.Ctlrsvc.Config2
         private IDictionary<ConfigTotalCounterLicense, int> mTotalCounterLicenseToMultiplierInUnits = new Dictionary<ConfigTotalCounterLicense,int>();
         private IDictionary<FamilyType, PrintSpeedSettings> mFamilySettings = new Dictionary<FamilyType, PrintSpeedSettings>();
         private IDictionary<ProductName, PrintSpeedSettings> mProductNameSettings = new Dictionary<ProductName, PrintSpeedSettings>();
-        private static readonly IDictionary<ActivationState, LicenseActivationState> mConfigiToLicenseMonitorActivationState = new Dictionary<ActivationState, LicenseActivationState>
+        private static readonly IDictionary<IFace.Systemconfig.ActivationState, LicenseActivationState> mConfigiToLicenseMonitorActivationState = new Dictionary<IFace.Systemconfig.ActivationState, LicenseActivationState>
         {
-            {ActivationState.None, LicenseActivationState.None},
-            {ActivationState.Active, LicenseActivationState.Active},
-            {ActivationState.Disabled, LicenseActivationState.Disabled},
-            {ActivationState.Inactive, LicenseActivationState.Inactive}
+            {IFace.Systemconfig.ActivationState.None, LicenseActivationState.None},
+            {IFace.Systemconfig.ActivationState.Active, LicenseActivationState.Active},
+            {IFace.Systemconfig.ActivationState.Disabled, LicenseActivationState.Disabled},
+            {IFace.Systemconfig.ActivationState.Inactive, LicenseActivationState.Inactive}
         };
 
-        private static readonly IDictionary<LicenseActivationState, ActivationState> mLicenseMonitorToConfigiActivationState = new Dictionary<LicenseActivationState, ActivationState>
+        private static readonly IDictionary<LicenseActivationState, IFace.Systemconfig.ActivationState> mLicenseMonitorToConfigiActivationState = new Dictionary<LicenseActivationState, IFace.Systemconfig.ActivationState>
         {
-            {LicenseActivationState.None, ActivationState.None},
-            {LicenseActivationState.Active, ActivationState.Active },
-            {LicenseActivationState.Disabled, ActivationState.Disabled},
-            {LicenseActivationState.Inactive, ActivationState.Inactive}
+            {LicenseActivationState.None, IFace.Systemconfig.ActivationState.None},
+            {LicenseActivationState.Active, IFace.Systemconfig.ActivationState.Active },
+            {LicenseActivationState.Disabled, IFace.Systemconfig.ActivationState.Disabled},
+            {LicenseActivationState.Inactive, IFace.Systemconfig.ActivationState.Inactive}
         };
 
         //feature info per overview
@@ -434,7 +432,7 @@ namespace Ixvera.Ctlrsvc.Config2
                             }
                             else if (licenseFileReplaced)
                             {
-                                SetLicenseActivationState(licenseKeyValuePair.Value.featureInfo, ActivationState.Inactive);
+                                SetLicenseActivationState(licenseKeyValuePair.Value.featureInfo, IFace.Systemconfig.ActivationState.Inactive);
                             }
 
                             //raise restart needed flag on change of "restart needed"
@@ -501,7 +499,7 @@ namespace Ixvera.Ctlrsvc.Config2
                             }
                             else if (licenseFileReplaced)
                             {
-                                SetLicenseActivationState(licenseKeyValuePair.Value.featureInfo, ActivationState.Inactive);
+                                SetLicenseActivationState(licenseKeyValuePair.Value.featureInfo, IFace.Systemconfig.ActivationState.Inactive);
                             }
 
                             if (licenseKeyValuePair.Value.RequiresReboot)
@@ -1342,7 +1340,7 @@ namespace Ixvera.Ctlrsvc.Config2
             }
         }
 
-        private bool SetLicenseActivationState(List<FeatureInfo> optionInfo, ActivationState activationState)
+        private bool SetLicenseActivationState(List<FeatureInfo> optionInfo, IFace.Systemconfig.ActivationState activationState)
         {
             bool success = true;
             foreach (FeatureInfo fi in optionInfo)
@@ -1352,7 +1350,7 @@ namespace Ixvera.Ctlrsvc.Config2
             return success;
         }
 
-        public bool SetLicenseActivationState(Ixvera.IFace.Licenses.LicenseName licenseName, ActivationState activationState)
+        public bool SetLicenseActivationState(Ixvera.IFace.Licenses.LicenseName licenseName, IFace.Systemconfig.ActivationState activationState)
         {
             bool result = false;
             if (mFeatureLicenseNames != null && mFeatureLicenseNames.Keys.Contains(licenseName))
@@ -1363,7 +1361,7 @@ namespace Ixvera.Ctlrsvc.Config2
             return result;
         }
 
-        public ActivationState GetLicenseActivationState(Ixvera.IFace.Licenses.LicenseName licenseName)
+        public IFace.Systemconfig.ActivationState GetLicenseActivationState(Ixvera.IFace.Licenses.LicenseName licenseName)
         {
             if (mFeatureLicenseNames != null && mFeatureLicenseNames.Keys.Contains(licenseName))
             {
@@ -1371,7 +1369,7 @@ namespace Ixvera.Ctlrsvc.Config2
             }
             else
             {
-                return ActivationState.None;
+                return IFace.Systemconfig.ActivationState.None;
             }
         }
 

@@ -7,7 +7,6 @@ using Ixvera.IFace.AO;
 using Ixvera.IFace.Systemconfig;
 using Ixvera.Proglibs.Dus;
 using Ixvera.Ctlrsvc.syscapi;
-using Ixvera.Proglibs.Persistence;
 
 namespace Ixvera.Ctlrsvc.Config2
 {

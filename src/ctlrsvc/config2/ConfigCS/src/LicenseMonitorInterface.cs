@@ -1,4 +1,3 @@
-using Ixvera.Proglibs.ao;
 
 namespace Ixvera.Ctlrsvc.Config2
 {

@@ -1,11 +1,6 @@
-using Ixvera.Ctlrsvc.Persist;
 using Ixvera.IFace.Systemconfig;
-using Ixvera.IFace.Config2;
 using Ixvera.Proglibs.Dus;
-using Ixvera.Ssm2i.CSharp;
 using Ixvera.IFace.Licenses;
-using Ixvera.ctlrsvc.CONFIG;
-using Ixvera.IFace.CONFIG;
 
 namespace Ixvera.Ctlrsvc.Config2
 {

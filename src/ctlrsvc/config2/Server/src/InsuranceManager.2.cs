@@ -1,17 +1,9 @@
 using System;
 using System.Collections.Generic;
 
-using Ixvera.Ctlrsvc.Persist;
 using Ixvera.IFace.Systemconfig;
-using Ixvera.IFace.Config2;
 using Ixvera.Proglibs.Dus;
-using Ixvera.Persisti;
-using Ixvera.Persisti.Types;
-using Ixvera.Sdsi3.CSharp;
-using Ixvera.Ssm2i.CSharp;
 using Ixvera.IFace.Licenses;
-using Ixvera.ctlrsvc.CONFIG;
-using Ixvera.IFace.CONFIG;
 using Ixvera.ctlrsvc;
 
 namespace Ixvera.Ctlrsvc.Config2

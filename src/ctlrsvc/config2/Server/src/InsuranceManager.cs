@@ -1,4 +1,5 @@
 using Ixvera.Proglibs.Dus;
+using Ixvera.IFace.Licenses;
 
 namespace Ixvera.Ctlrsvc.Config2
 {

@@ -1,13 +1,7 @@
 using Ixvera.IFace.Licenses;
 using Ixvera.IFace.Systemconfig;
 using Ixvera.Proglibs.Dus;
-using Ixvera.Proglibs.Persist;
-using Ixvera.Proglibs.SsmProperty;
-using Ixvera.Proglibs.Systemconfig.License;
-using Ixvera.Csharp.License.CodeMeter;
-using Ixvera.Csharp.License.Generic;
 using System.Collections.Generic;
-using Ixvera.Csharp.License.FLEXlm;
 
 namespace Ixvera.Ctlrsvc.Config2
 {

@@ -1,11 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Ixvera.Ctlrsvc.SystemErr;
 using Ixvera.Proglibs.Dus;
-using Ixvera.Ctlrsvc.Licenses;
-using Ixvera.Ctlrsvc.Support;
-using Ixvera.Ctlrsvc.JLib;
 using Ixvera.IFace.Systemconfig;
 
 namespace Ixvera.Ctlrsvc.Config2

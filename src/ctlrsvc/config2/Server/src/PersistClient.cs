@@ -3,6 +3,7 @@ using Ixvera.IFace.Systemconfig;
 using Ixvera.IFace.Persisti;
 using Ixvera.ctlrsvc.Persist.Types;
 using Ixvera.Proglibs.Dus;
+using IServerSession = Ixvera.IFace.Persisti.IServerSession;
 
 namespace Ixvera.Ctlrsvc.Config2
 {

@@ -1,11 +1,7 @@
 using System.Collections.Generic;
 using Ixvera.Proglibs.Dus;
 using Ixvera.IFace.Systemconfig;
-using Ixvera.Ctlrsvc.JLib;
 using Ixvera.IFace.Licenses;
-using Ixvera.Ctlrsvc.Licenses;
-using Ixvera.Ctlrsvc.Support;
-using Ixvera.Ctlrsvc.SystemErr;
 
 namespace Ixvera.Ctlrsvc.Config2
 {

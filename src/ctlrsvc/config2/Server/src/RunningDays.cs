@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using Ixvera.IFace.Systemconfig;
-using Ixvera.IFace.Persist;
 using Ixvera.Proglibs.Dus;
 using Ixvera.IFace.AO;
 
