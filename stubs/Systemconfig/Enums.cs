@@ -79,30 +79,31 @@ namespace Ixvera.IFace.Systemconfig
 	public enum Continent { NorthAmerica, Europe, Other }
 
 	// The persistence client reads an unset preference as FACE_UNDEFINED, FeedLeadingShortEdgeFirst,
-	// ImageTopRight and FaceDown: those are the *Undefined values that ConfigServer tests for.
+	// ImageTopRight and FaceDown: those are the *Undefined values that ConfigServer tests for. The config
+	// service's own names come first: they are the names that ToString gives and the settings parse.
 	public enum FaceDirection
 	{
-		FACE_UP, FACE_DOWN, FACE_UNDEFINED, invalid,
-		FaceDirectionFaceUp = FACE_UP, FaceDirectionFaceDown = FACE_DOWN, FaceDirectionUndefined = FACE_UNDEFINED,
+		FaceDirectionFaceUp, FaceDirectionFaceDown, FaceDirectionUndefined, invalid,
+		FACE_UP = FaceDirectionFaceUp, FACE_DOWN = FaceDirectionFaceDown, FACE_UNDEFINED = FaceDirectionUndefined,
 	}
 
 	public enum FeedDirection
 	{
-		FeedLeadingShortEdgeFirst, FeedLeadingLongEdgeFirst, FeedLeadingStackerSideEdgeFirst,
-		FeedDirectionUndefined = FeedLeadingShortEdgeFirst, FeedDirectionLef = FeedLeadingLongEdgeFirst,
-		FeedDirectionSef = FeedLeadingStackerSideEdgeFirst, shortEdge = FeedDirectionSef,
+		FeedDirectionUndefined, FeedDirectionLef, FeedDirectionSef,
+		FeedLeadingShortEdgeFirst = FeedDirectionUndefined, FeedLeadingLongEdgeFirst = FeedDirectionLef,
+		FeedLeadingStackerSideEdgeFirst = FeedDirectionSef, shortEdge = FeedDirectionSef,
 	}
 
 	public enum HeaderDirection
 	{
-		ImageTopRight, ImageTopLeft, ImageBottomLeft, invalid,
-		HeaderDirectionUndefined = ImageTopRight, HeaderDirectionHeaderUp = ImageTopLeft, HeaderDirectionHeaderDown = ImageBottomLeft,
+		HeaderDirectionUndefined, HeaderDirectionHeaderUp, HeaderDirectionHeaderDown, invalid,
+		ImageTopRight = HeaderDirectionUndefined, ImageTopLeft = HeaderDirectionHeaderUp, ImageBottomLeft = HeaderDirectionHeaderDown,
 	}
 
 	public enum SheetOrder
 	{
-		FaceDown, FaceUp, LastFaceDown,
-		SheetOrderUndefined = FaceDown, SheetOrderNormal = FaceUp, SheetOrderReverse = LastFaceDown, ascending = SheetOrderNormal,
+		SheetOrderUndefined, SheetOrderNormal, SheetOrderReverse,
+		FaceDown = SheetOrderUndefined, FaceUp = SheetOrderNormal, LastFaceDown = SheetOrderReverse, ascending = SheetOrderNormal,
 	}
 }
 

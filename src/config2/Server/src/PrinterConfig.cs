@@ -352,8 +352,8 @@ namespace Ixvera.Ctlrsvc.Config2
 				sizesPerResolution.Resolution = mString2configPrintResolution[ supportedSize.resolution ];
 				sizesPerResolution.Sizes.MinX = int.Parse( supportedSize.minX );
 				sizesPerResolution.Sizes.MaxX = int.Parse( supportedSize.maxX );
-				sizesPerResolution.Sizes.MinZ = jdf_module.minZ != null ? int.Parse( supportedSize.minZ ): -1;
-				sizesPerResolution.Sizes.MaxZ = jdf_module.maxZ != null ? int.Parse( supportedSize.maxZ ): -1;
+				sizesPerResolution.Sizes.MinZ = supportedSize.minZ != null ? int.Parse( supportedSize.minZ ): -1;
+				sizesPerResolution.Sizes.MaxZ = supportedSize.maxZ != null ? int.Parse( supportedSize.maxZ ): -1;
 				sizesPerResolutions.Add( sizesPerResolution );
 			}
 		

@@ -2280,7 +2280,7 @@ namespace Ixvera.Ctlrsvc.Config2
 				() => Convert2CplusPlusString("FaceDirection", GetStackerStaplerAKLowerTrayFaceDirection().ToString()),
 				(str) => SetStackerStaplerAKLowerTrayFaceDirection((FaceDirection)Enum.Parse(typeof(FaceDirection),Convert2CsString(str))));
 			mSettingsImplementation.Add(
-				"method:/printer.output.StackerStaplerAK_LowerTrayTray#FeedEdge",
+				"method:/printer.output.StackerStaplerAK_LowerTray#FeedEdge",
 				() => Convert2CplusPlusString("FeedDirection", GetStackerStaplerAKLowerTrayFeedDirection().ToString()),
 				(str) => SetStackerStaplerAKLowerTrayFeedDirection((FeedDirection)Enum.Parse(typeof(FeedDirection),Convert2CsString(str))));
 			mSettingsImplementation.Add(

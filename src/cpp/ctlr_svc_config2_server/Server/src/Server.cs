@@ -1439,7 +1439,7 @@ namespace Ixvera.Ctlrsvc.Config2
             Dus.Trace3("");
             using (mActiveObject.Lock())
             {
-                return new WasteBinAdapter(mConfigMain.GetWasteBinByMri(name));
+                return new WasteBinAdapter(mConfigMain.GetAllWasteBins().FirstOrDefault(wasteBin => wasteBin.name == name));
             }
         }
 
