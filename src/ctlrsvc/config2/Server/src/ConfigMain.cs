@@ -48,10 +48,7 @@ namespace Ixvera.Ctlrsvc.syscapi
 			}
 		}
 
-		/// <summary>
-		/// Evaluates the constraints on what is available: with moduleConstraints a tray or bin is available only when
-		/// its module is, with referenceConstraints a module only when the module it refers to (a punch kit's puncher) is present.
-		/// </summary>
+		// moduleConstraints: a tray or bin is available only with its module; referenceConstraints: a module only with the module it refers to (a punch kit's puncher).
 		public void BuildConstraints(bool moduleConstraints, bool referenceConstraints)
 		{
 			Dus.Trace2("");
