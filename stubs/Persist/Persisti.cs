@@ -224,7 +224,7 @@ namespace Ixvera.IFace.Persisti
 			Resource current = this;
 			foreach (string segment in path.Split('/'))
 			{
-				int? type = ResolveId("Rem." + segment);
+				int? type = (int?)typeof(Ixvera.ctlrsvc.Persist.Types.Rem).GetField(segment)?.GetValue(null);
 				current = current.mChildren.FirstOrDefault(c => c.Name == segment || (c.Name == null && c.Type == type));
 				if (current == null)
 				{
