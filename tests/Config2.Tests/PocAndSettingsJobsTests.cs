@@ -33,6 +33,9 @@ namespace Config2.Tests
 			// without the configurable-POC licence a configurable action is enabled
 			Assert.True(poc.GetPocAction(2).Enabled);
 			Assert.True(poc.GetPocAction(1).Enabled);
+			// a fixed action keeps its stored value in the lists too
+			Assert.True(poc.GetAvailableActions(false).Single(a => a.Id == 1).Enabled);
+			Assert.True(poc.GetAvailableActions(true).Single().Enabled);
 			Assert.Equal("Replace toner", poc.GetPocAction(1).Description);
 
 			poc.SetPocAction(1, false);

@@ -63,6 +63,11 @@ namespace Config2.Tests
 			Assert.Equal("CopyTray", mPrinter.GetModuleByMri("/printer/copyTray").GetModuleName());
 			Assert.Equal("PIM1", mPrinter.GetInputTrayByMri("/printer/paperInput/pim1/tray1").GetModule().GetModuleName());
 			Assert.Equal("/printer/puncher", mPrinter.GetModuleByName("Puncher").GetMri());
+			// a resource that is not present, or not known, gives an adapter over nothing
+			Assert.Equal("", mPrinter.GetModuleByMri("/printer/stacker").GetModuleName());
+			Assert.Equal("", mPrinter.GetModuleByMri("/folder/unit").GetMri());
+			Assert.Equal("", mPrinter.GetInputTrayByMri("/printer/paperInput/rollfeeder/roll").GetName());
+			Assert.Equal("", mPrinter.GetWasteBinByMri("/nothing").GetName());
 
 			Assert.Equal(MriInfo.MriInfoModule, mSession.GetMriInfo("/printer"));
 			Assert.Equal(MriInfo.MriInfoOutputTray, mSession.GetMriInfo("/printer/copyTray/tray"));

@@ -1396,7 +1396,7 @@ namespace Ixvera.Ctlrsvc.Config2
             {
                 IModularResource modRes = mMriTrie.GetConfiguredResource(mri);
                 InputTray_Type inputTray = null;
-                if (modRes.GetType() == typeof(InputTrayResource))
+                if (modRes != null && modRes.GetType() == typeof(InputTrayResource))
                 {
                     inputTray = (modRes as InputTrayResource).mInputTray;
                 }
@@ -1411,7 +1411,7 @@ namespace Ixvera.Ctlrsvc.Config2
             {
                 IModularResource modRes = mMriTrie.GetConfiguredResource(mri);
                 Module_Type module = null;
-                if (modRes.GetType() == typeof(ModuleResource))
+                if (modRes != null && modRes.GetType() == typeof(ModuleResource))
                 {
                     module = (modRes as ModuleResource).mModule;
                 }
@@ -1426,7 +1426,7 @@ namespace Ixvera.Ctlrsvc.Config2
             {
                 IModularResource modRes = mMriTrie.GetConfiguredResource(mri);
                 WasteBin_Type wasteBin = null;
-                if (modRes.GetType() == typeof(WasteBinResource))
+                if (modRes != null && modRes.GetType() == typeof(WasteBinResource))
                 {
                     wasteBin = (modRes as WasteBinResource).mWasteBin;
                 }

@@ -35,7 +35,7 @@ namespace Ixvera.Ctlrsvc.Config2
 					action.Description = pocEntry.Description;
 					action.Configurable = pocEntry.Configurable;
 
-					if (mIsConfigurablePocLicensed == true)
+					if (mIsConfigurablePocLicensed == true || action.Configurable == false)
 						action.Enabled = pocEntry.Enabled;
 					else if (action.Configurable == true)
 						action.Enabled = true;
