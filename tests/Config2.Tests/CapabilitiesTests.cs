@@ -41,7 +41,6 @@ namespace Config2.Tests
 			Assert.True(configMain.HasOutputTray("Seneca_ErrorBin"));
 			Assert.False(configMain.HasModule("HCS1_1"));
 			Assert.Null(configMain.GetOutputTray("HCS1_1_Tray"));
-			Assert.Equal("Engine_WasteToner", configMain.GetWasteBinByMri("/printer/wasteToner").name);
 
 			var names = configMain.GetOutputTray("Finisher_UpperOutputBin").Names;
 			Assert.Equal("/printer/finisher/upperBin", names.Items[System.Array.IndexOf(names.ItemsElementName, ItemsChoiceType.mri)].name);

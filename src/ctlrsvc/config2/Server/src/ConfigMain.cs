@@ -83,10 +83,5 @@ namespace Ixvera.Ctlrsvc.syscapi
 
 		public bool HasOutputTray(string name) { return GetOutputTray(name) != null; }
 		public OutputTray_Type GetOutputTray(string name) { return GetAllOutputTrays().FirstOrDefault(t => t.name == name); }
-
-		public WasteBin_Type GetWasteBinByMri(string mri)
-		{
-			return GetAllWasteBins().FirstOrDefault(w => w.mri.Split(';').Contains(mri));
-		}
 	}
 }
