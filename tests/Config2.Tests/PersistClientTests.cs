@@ -47,6 +47,7 @@ namespace Config2.Tests
 			client.SetEngineGenerationType(EngineGeneration.Services2);
 			client.SetEswVersion(6, 2, 1, 9);
 			client.SetProductName(ProductName.SenecaSpeed110);
+			client.SetContinent(Continent.Europe);
 
 			Assert.Equal("123", client.GetKeyopPhoneNumber());
 			Assert.Equal("VP120E", client.GetConfigType());
@@ -60,6 +61,12 @@ namespace Config2.Tests
 			Assert.Equal(new[] { 6, 2, 1, 9 }, new[] { version, release, level, patch });
 			Assert.Equal(ProductName.SenecaSpeed110, client.GetProductName());
 			Assert.Equal("varioPRINT 110", client.GetProductPresentationName());
+			Assert.Equal((int)RemContinentEnum.REM_CONTINENT_EUROPE, client.PersistServerSession.GetRoot()
+				.GetChildResource(Rem.RES_PRODUCT_DEFINES).GetIntAttribute((int)RemSYSTEMSETTINGS_ATTR.ATTR_CONTINENT));
+			// the NIP presence is a system-config value
+			client.PersistServerSession.GetResourceByPath("RES_CTLRSVC_SETTINGS/RES_SYSTEMCONFIG", out _)
+				.SetBooleanAttribute((int)RemSI_SYSTEMCONFIG_ATTR.ATTR_HAS_NIP, true);
+			Assert.True(client.HasNip());
 		}
 
 		[Fact]

@@ -100,6 +100,9 @@ namespace Config2.Tests
 			var names = basicBin.GetNames();
 			Assert.Equal(new object[] { 3, "Stacking bin", "/printer/finisher/basicBin", "Finisher" }, new object[] { names.TrayNumber, names.PresentationName, names.Mri, names.Jdf.Single() });
 			Assert.Equal(new[] { "UpperBin", "Finisher" }, mPrinter.GetOutputTrayByName(new TrayNamesOptional { InternalName = "Finisher_UpperOutputBin" }).GetNames().Jdf);
+			// a tray configured without a names block has only its internal name
+			IOutputTray unnamed = new Ixvera.Ctlrsvc.Config2.OutputTrayAdapter(new Ixvera.Ctlrsvc.Config2.OutputTray_Type { name = "Unnamed_Tray" });
+			Assert.Equal(new object[] { "Unnamed_Tray", 0 }, new object[] { unnamed.GetNames().InternalName, unnamed.GetNames().TrayNumber });
 			Assert.Equal(StopBoundaryWhenFull.yes, basicBin.GetPreferredStopBoundaryWhenFull());
 			Assert.True(basicBin.HasHeightSensor() && basicBin.IsOffsetStackingSupported() && basicBin.IsEnabled());
 			basicBin.GetStackDetails(0, out int maxHeight);

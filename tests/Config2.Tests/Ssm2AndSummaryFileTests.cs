@@ -15,8 +15,9 @@ namespace Config2.Tests
 		{
 			public int Entered;
 			public int Left;
-			public void EnterSDSSession() { Interlocked.Increment(ref Entered); }
-			public void LeaveSDSSession() { Interlocked.Increment(ref Left); }
+			public readonly System.Collections.Concurrent.ConcurrentQueue<string> Order = new System.Collections.Concurrent.ConcurrentQueue<string>();
+			public void EnterSDSSession() { Thread.Sleep(50); Interlocked.Increment(ref Entered); Order.Enqueue("enter"); }
+			public void LeaveSDSSession() { Interlocked.Increment(ref Left); Order.Enqueue("leave"); }
 		}
 
 		private static void WaitFor(System.Func<bool> condition)
@@ -42,11 +43,20 @@ namespace Config2.Tests
 			Assert.True(client.IsSdsSession);
 			SsmManagerConnector.Manager.ChangeSystemMode(SystemMode.Normal);
 			WaitFor(() => observer.Left > 0);
+			// entered and left in quick succession, from the system-mode server's own thread and with free pool workers: the observers hear it in that order
+			ThreadPool.SetMinThreads(8, 8);
+			var server = new Thread(() =>
+			{
+				SsmManagerConnector.Manager.ChangeSystemMode(SystemMode.SDS);
+				SsmManagerConnector.Manager.ChangeSystemMode(SystemMode.Normal);
+			});
+			server.Start();
+			server.Join();
+			WaitFor(() => observer.Entered > 1 && observer.Left > 1);
 			client.UnregisterClient();
 
 			Thread.Sleep(100);
-			Assert.Equal(1, observer.Entered);
-			Assert.Equal(1, observer.Left);
+			Assert.Equal("enter leave enter leave", string.Join(" ", observer.Order));
 		}
 
 		[Fact]

@@ -7,7 +7,7 @@ namespace Ixvera.Ctlrsvc.Config2 {
     public partial class PersistClient {
 
         public bool HasNip() {
-            return mResourceServicesSettings.GetBooleanAttribute((int) RemSI_SYSTEMCONFIG_ATTR.ATTR_HAS_NIP);
+            return mResSystemConfig.GetBooleanAttribute((int) RemSI_SYSTEMCONFIG_ATTR.ATTR_HAS_NIP);
         }
 
         public MeasurementUnit GetMeasurementUnit() {
@@ -120,7 +120,7 @@ namespace Ixvera.Ctlrsvc.Config2 {
                     remContinent = RemContinentEnum.REM_CONTINENT_NORTH_AMERICA;
                     break;
                 case Continent.Europe:
-                    remContinent = RemContinentEnum.REM_CONTINENT_ASIA;
+                    remContinent = RemContinentEnum.REM_CONTINENT_EUROPE;
                     break;
                 case Continent.Other:
                     remContinent = RemContinentEnum.REM_CONTINENT_CENTRAL_SOUTH_AMER;

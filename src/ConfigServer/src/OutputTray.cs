@@ -57,7 +57,7 @@ namespace Ixvera.Ctlrsvc.Config2
             else
             {
                 trayNames.InternalName = outputTray.name;
-                trayNames.TrayNumber = int.Parse(outputTray.Names.EngineNumber.number);
+                trayNames.TrayNumber = outputTray.Names == null ? 0 : int.Parse(outputTray.Names.EngineNumber.number);
 
                 if (outputTray.Names != null && outputTray.Names.Items != null)
                 {

@@ -1227,7 +1227,8 @@ namespace Ixvera.Ctlrsvc.Config2
 
 		private void SetCanonStackerStaplerMaximumStapledSheets(string outputTray, int maxSheetsInStaple) {
 			var trayName = GetTrayOutputTrayFullName(outputTray);
-			if (trayName == "StackerStaplerAK_UpperTray" || trayName == "StackerStaplerW1_UpperTray")
+			// a W1B has no upper tray: its "UpperTray" reads the lower tray, and is not written over it
+			if (trayName == "StackerStaplerAK_UpperTray" || trayName == "StackerStaplerW1_UpperTray" || (outputTray == "UpperTray" && IsStackerStaplerW1BPresent()))
 				return;
 			var outpuTray = FindFirstOutputTray(trayName);
 			mPersistClient.SetPreferredMaxSheetsInStapledSet(outpuTray.GetModule().GetModuleName(), trayName, maxSheetsInStaple);

@@ -12,6 +12,8 @@ namespace Ixvera.Ctlrsvc.Config2 {
         public bool IsSdsSession { get; private set; }
 
         private List<ISsm2Observer> mObservers = new List<ISsm2Observer> ();
+        // the last notification; the next one runs after it, so observers hear enter and leave in their order
+        private Task mNotification = Task.CompletedTask;
         public Ssm2Client () {
             Dus.Trace2 ("");
         }
@@ -40,7 +42,8 @@ namespace Ixvera.Ctlrsvc.Config2 {
         }
 
         public void registerObserver (ISsm2Observer observer) {
-            mObservers.Add (observer);
+            // a new list, so that a notification running over the old one is not disturbed
+            mObservers = new List<ISsm2Observer> (mObservers) { observer };
         }
 
         public void PrepareModuleMode (SystemMode moduleMode) {
@@ -64,23 +67,23 @@ namespace Ixvera.Ctlrsvc.Config2 {
 
         private async void notifyEnterServiceMode () {
 
-            await Task.Factory.StartNew (() => {
+            await (mNotification = mNotification.ContinueWith (previous => {
                 Dus.Trace2 ("Notifying all observers on service mode entering");
                 foreach (ISsm2Observer observer in mObservers) {
                     observer.EnterSDSSession ();
                 }
 
-            });
+            }));
         }
 
         private async void notifyLeaveServiceMode () {
 
-            await Task.Factory.StartNew (() => {
+            await (mNotification = mNotification.ContinueWith (previous => {
                 Dus.Trace2 ("Notifying all observers on end of service mode");
                 foreach (ISsm2Observer observer in mObservers) {
                     observer.LeaveSDSSession ();
                 }
-            });
+            }));
         }
 
     }
