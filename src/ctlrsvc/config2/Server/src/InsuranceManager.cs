@@ -1,325 +1,219 @@
+using System;
+using System.Collections.Generic;
+
+using Ixvera.IFace.Systemconfig;
 using Ixvera.Proglibs.Dus;
 using Ixvera.IFace.Licenses;
+using Ixvera.ctlrsvc;
 
 namespace Ixvera.Ctlrsvc.Config2
 {
-    public abstract class ActivationState
+    public class InsuranceManager : ILicenseObserver, ISsm2Observer
     {
-        public abstract bool IsFeatureActive();
-
-        public abstract void SetFeatureActive();
-
-        public ActivationState(Insurance insurance)
+        /// <summary>
+        ///   Represents the link between counter license and billable counter value 
+        /// </summary>
+        public LicenseMonitor LicenseMonitor
         {
-            Dus.Trace2($"[{insurance.LicenseName}] Entering {GetType().Name} state");
-            Insurance = insurance;
-        }
-
-        public ActivationState(ActivationState prevState)
-        {
-            Dus.Trace2($"[{prevState.Insurance.LicenseName}] Entering {GetType().Name} state");
-            Insurance = prevState.Insurance;
-
-            if (IsFeatureActive() != prevState.IsFeatureActive())
+            get
             {
-                Dus.Trace2($"[{Insurance.LicenseName}] Firing notification " +
-                    $"because state changed from {prevState.GetType().Name} to {GetType().Name}");
-
-                ConfigServer.Instance.SendControllerConfigurationChangedToClients(); // This fires insurance notification to control panel C-API clients
-            }
-        }
-
-        public Insurance Insurance { get; protected set; }
-
-        public virtual void CalculateState()
-        {
-            Dus.Trace2($"[{Insurance.LicenseName}]");
-
-            Ixvera.IFace.Systemconfig.LicenseInfo li = new Ixvera.IFace.Systemconfig.LicenseInfo();
-            li.Name = Insurance.LicenseName;
-            li.IsLicensed = Insurance.LicenseMonitor.IsFeatureLicensed(li.Name);
-            li.CounterValue = Insurance.LicenseMonitor.GetCounterValue(li.Name);
-            li.ActivationState = Insurance.LicenseMonitor.GetLicenseActivationState(li.Name);
-
-            handleLicenseChanged(li);
-        }
-
-        public virtual void handleLicenseChanged(Ixvera.IFace.Systemconfig.LicenseInfo li)
-        {
-            Dus.Trace2($"[{li.Name}] Recalculating state with input: IsLicensed= {li.IsLicensed}, CounterValue= {li.CounterValue}, ActivationState= {li.ActivationState}");
-            Dus.Assert(li.Name == Insurance.LicenseName, "");
-
-            // The in-session test remains the main priority for the whole insurance feature.
-            if (Insurance.IsInMnLSession)
-            {
-				// When the Engineering software is opened in a MNL mode then the License state will be inactive
-                Dus.Trace2($"[{li.Name}] MnL mode detected");
-                Insurance.State = new Inactive(this);
-                return;
-            }
-
-            // Verify that Base license infrastructure is correct
-            bool hasDongle = Insurance.LicenseMonitor.IsLicenseDonglePresent();
-            bool hasBaseLicense = Insurance.LicenseMonitor.IsFeatureLicensed(LicenseName.LicBase);
-
-            if (!hasDongle || !hasBaseLicense)
-            {
-                Dus.Trace2($"[{li.Name}] DonglePresent= {hasDongle}, base license present= {hasBaseLicense}");
-                Insurance.State = new Unknown(this);
-                return;
-            }
-
-            // Verify whether license has been activated first (to have a quick decision), before verifying if counter is positive (which takes longer to compute).
-            if (!li.IsLicensed)
-            {
-                Dus.Trace2($"[{li.Name}] No license for feature");
-                Insurance.State = new Inactive(this);
-                return;
-            }
-
-            // At this point the following conditions are satisfied:
-            // - We are not in MnL mode
-            // - There is a Dongle and it features the license for Insurance
-
-            // Verify that counter is still positive
-            if (li.CounterValue > 0)
-            {
-                Dus.Trace2($"[{li.Name}] Counter is valid, using user data");
-                // Only then, use Activation state (user's choice) to decide whether to enable Insurance or not.
-                switch (li.ActivationState)
+                if (mLicenseMonitor == null)
                 {
-                    case Ixvera.IFace.Systemconfig.ActivationState.Enabled:
-                        Insurance.State = new Active(this);
-                        break;
-                    case Ixvera.IFace.Systemconfig.ActivationState.Disabled:
-                        Insurance.State = new Inactive(this);
-                        break;
-                    case Ixvera.IFace.Systemconfig.ActivationState.UserDisabled:
-                        Insurance.State = new Disabled(this);
-                        break;
-                    case Ixvera.IFace.Systemconfig.ActivationState.None:
-                        Dus.Trace2($"[{li.Name}] User Data returned None while license is present");
-                        Insurance.State = new Unknown(this);
-                        break;
-                    default:
-                        break;
+                    lock (syncObj)
+                    {
+                        if (mLicenseMonitor == null)
+                        {
+                            Dus.Trace2("Retrieving the License Monitor");
+                            mLicenseMonitor =
+                                ConfigServer.Instance.GetLicenseMonitor();
+                            mLicenseMonitor.RegisterLicenseObserver(this);
+                        }
+                    }
                 }
-
-                return;
+                return mLicenseMonitor;
             }
+        }
 
-            // If counter is zero although Licensed and ActivationState are true or not set, that is an inconsistent state that should be fixed in the dongle!
-            Dus.Trace2($"[{li.Name}] Counter is too low, checking if state is consistent");
-            switch (li.ActivationState)
+        public PersistClient PersistClient { get; private set; }
+
+        public Ssm2Client Ssm2Client { get; private set; }
+
+        public InsuranceKeyManager InsuranceKeyManager { get; private set; }
+
+        public bool IsInMnLSession { get; private set; }
+
+        /// <summary>
+        ///   Represents singleton instalnce of the InsuranceManager
+        /// </summary>
+        public static InsuranceManager Instance { get { return lazyInstance.Value; } }
+
+        /// <summary>
+        ///   Constructs InsuranceManager class. 
+        /// </summary>
+        private InsuranceManager()
+        {
+            Dus.Trace2();
+            mInsurances = new Dictionary<LicenseName, Insurance>();
+
+            mInsurances[LicenseName.VOLUME_COUNT_LICENSE] =
+                new Insurance(this, true, LicenseName.VOLUME_COUNT_LICENSE);
+
+            IsInMnLSession = false;
+
+            Dus.Trace2();
+        }
+
+        public void Start()
+        {
+            Dus.Trace2();
+
+            // PersistClient
+            PersistClient = ConfigServer.Instance.GetPersistClient();
+
+            // Ssm2Client
+            Ssm2Client = ConfigServer.Instance.GetSsm2Client();
+            Ssm2Client.registerObserver(this);
+
+            // LicenseMonitor
+            Dus.Trace2("Creating License Monitor");
+            mLicenseMonitor = ConfigServer.Instance.GetLicenseMonitor();
+            Dus.Assert(mLicenseMonitor.GetLicenseType()
+                        == LicenseType.CODEMETER_LICENSING,
+                        "CodeMeter licensing is required "
+                        + "for insurances with counters");
+            mLicenseMonitor.RegisterLicenseObserver(this);
+
+            // Insurance Keys
+            InsuranceKeyManager = new InsuranceKeyManager();
+            InsuranceKeyManager.Start();
+
+            updateStates();
+        }
+
+        public void Disconnect()
+        {
+            Dus.Trace2();
+            InsuranceKeyManager.Disconnect();
+        }
+
+        public void SendUpdate(List<LicenseInfo> licenses)
+        {
+            Dus.Trace2();
+            handleLicenseUpdate(licenses);
+        }
+
+        private async void handleLicenseUpdate(List<LicenseInfo> licenses)
+        {
+            await System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
-                case Ixvera.IFace.Systemconfig.ActivationState.Enabled:
-                    Dus.Trace2($"[{li.Name}] User Data returned Active while there is no credit for license");
-                    Dus.Assert(Insurance.LicenseMonitor.SetLicenseActivationState(li.Name, Ixvera.IFace.Systemconfig.ActivationState.UserDisabled),
-                        $"[{li.Name}] Impossibe to set the activation state on the dongle");
-                    Insurance.State = new Disabled(this);
-                    break;
-                case Ixvera.IFace.Systemconfig.ActivationState.Disabled:
-                    Insurance.State = new Inactive(this);
-                    break;
-                case Ixvera.IFace.Systemconfig.ActivationState.UserDisabled:
-                    Insurance.State = new Disabled(this);
-                    break;
-                case Ixvera.IFace.Systemconfig.ActivationState.None:
-                    Dus.Trace2($"[{li.Name}] User Data returned None while license is present");
-                    Insurance.State = new Unknown(this);
-                    break;
-                default:
-                    break;
+                lock (mInsurances)
+                {
+                    Dus.Trace2("Routing notifications to license handlers");
+                    foreach (LicenseInfo li in licenses)
+                    {
+                        Insurance ins;
+                        if (mInsurances.TryGetValue(li.Name, out ins))
+                        {
+                            Dus.Trace2(string.Format(
+                                "Handling status change for license {0}", li.Name));
+                            ins.HandleCounterLicenseChanged(li);
+                        }
+                    }
+                }
+            });
+        }
+
+        private async void updateStates()
+        {
+            await System.Threading.Tasks.Task.Factory.StartNew(() =>
+            {
+                lock (mInsurances)
+                {
+                    Dus.Trace2("Routing notifications to license handlers");
+                    foreach (KeyValuePair<LicenseName, Insurance> ins in mInsurances)
+                    {
+                        Dus.Trace2(string.Format(
+                            "Handling Mnl status change for license {0}",
+                            ins.Value.LicenseName));
+                        ins.Value.CalculateState();
+                    }
+                }
+            });
+        }
+
+        #region API
+        /// <summary>
+        ///   Checks insurance status
+        /// </summary>
+        /// <returns>False if Insurance is not Activated</returns>
+        public bool IsVolumepacActive()
+        {
+            lock (mInsurances)
+            {
+                Dus.Trace2();
+                return mInsurances[LicenseName.VOLUME_COUNT_LICENSE].IsFeatureActive();
             }
-            
         }
 
         /// <summary>
-        /// Verify whether reprint is allowed or not based on the insurance license (state)
+        ///   Verifies the status of insurances and does counting if needed
         /// </summary>
-        /// <param name="isBaseLicensed"></param>
-        /// <returns></returns>
-        public virtual bool VerifyFeature(bool isBaseLicensed)
+        /// <returns>
+        ///   False if the insurance is not Activated or if insurance is
+        ///   in MnL mode 
+        /// </returns>
+        public bool VerifyVolumepac()
         {
-            return IsFeatureActive();
+            lock (mInsurances)
+            {
+                Dus.Assert(mLicenseMonitor.GetLicenseType()
+                        == LicenseType.CODEMETER_LICENSING,
+                        "CodeMeter licensing is required "
+                        + "for insurances with counters");
+                Dus.Trace2();
+                return mInsurances[LicenseName.VOLUME_COUNT_LICENSE].VerifyFeature();
+            }
         }
+
+        /// <summary>
+        ///   Marks Volumepac as Activated
+        /// </summary>
+        public void SetVolumepacActive()
+        {
+            lock (mInsurances)
+            {
+                Dus.Assert(mLicenseMonitor.GetLicenseType()
+                        == LicenseType.CODEMETER_LICENSING,
+                        "CodeMeter licensing is required "
+                        + "for insurances with counters");
+                Dus.Trace2();
+                mInsurances[LicenseName.VOLUME_COUNT_LICENSE].SetFeatureActive();
+            }
+        }
+
+        public void EnterSDSSession()
+        {
+            Dus.Trace2();
+            IsInMnLSession = InsuranceKeyManager.IsManufacturingSamKeyCorrect();
+            updateStates();
+            return;
+        }
+
+        public void LeaveSDSSession()
+        {
+            Dus.Trace2();
+            IsInMnLSession = false;
+            updateStates();
+        }
+        #endregion
+
+        private static readonly Lazy<InsuranceManager> lazyInstance =
+                    new Lazy<InsuranceManager>(() => new InsuranceManager());
+
+        private static object syncObj = new object();
+        // Key is name of license, value is insurance object
+        private Dictionary<LicenseName, Insurance> mInsurances;
+
+        private volatile LicenseMonitor mLicenseMonitor;
     }
-
-    public class Unknown : ActivationState
-    {
-        public Unknown(Insurance insurance) : base(insurance) { }
-
-        public Unknown(ActivationState state) : base(state) { }
-
-        public override bool IsFeatureActive()
-        {
-            return false;
-        }
-
-        public override bool VerifyFeature(bool hasHadBaseLicense)
-        {
-            Dus.Trace2("");
-            raiseMRE(hasHadBaseLicense);
-            return false;
-        }
-
-        private async void raiseMRE(bool hasHadBaseLicense)
-        {
-
-            await System.Threading.Tasks.Task.Factory.StartNew (() => {
-                if (hasHadBaseLicense)
-                {
-                    Dus.Trace2 ("Raising exception");
-                    Dus.Fatal("Not allowed to print while Insurance state is unknown", Dus.SDSCat.store_escalation);
-                }
-                else
-                {
-                    Dus.Trace2 ("Base license has never been detected on this system, no MRE, only SDS event is raised.");
-                    Dus.SDSEventLog("Insurance state is unknown but print is allowed as base license has never been installed on this system", Dus.SDSEvent.store_escalation);
-                    return;
-                }
-            });
-
-        }
-
-        public override void SetFeatureActive()
-        {
-            Dus.SDSMessage($"Impossible to activate {Insurance.LicenseName} in {GetType()} State", Dus.SDSMsg.store_escalation);
-        }
-    }
-
-    public class Inactive : ActivationState
-    {
-        public Inactive(Insurance insurance) : base(insurance) { }
-
-        public Inactive(ActivationState state) : base(state) { }
-
-        public override bool IsFeatureActive()
-        {
-            return false;
-        }
-
-        public override void SetFeatureActive()
-        {
-            Dus.Trace2($"[{Insurance.LicenseName}] SetFeatureActive");
-            if (Insurance.LicenseMonitor.IsFeatureLicensed(Insurance.LicenseName) &&
-                Insurance.LicenseMonitor.GetCounterValue(Insurance.LicenseName) > 0)
-            {
-                Dus.Trace2($"[{Insurance.LicenseName}] Conditions are met to activate");
-
-                // If conditions are met then set LicenseMonitor
-                Insurance.LicenseMonitor.SetLicenseActivationState(Insurance.LicenseName, Ixvera.IFace.Systemconfig.ActivationState.Enabled);
-
-                // Dongle write is mandatory. If not-successful, go in Unkwown.
-                if (Insurance.LicenseMonitor.GetLicenseActivationState(Insurance.LicenseName) == Ixvera.IFace.Systemconfig.ActivationState.Enabled)
-                {
-                    Dus.Trace2($"[{Insurance.LicenseName}] Activation state successfully written on the dongle");
-                    Insurance.State = new Active(this);
-                }
-                else
-                {
-                    Dus.Trace2($"[{Insurance.LicenseName}] Failed to write activation state on the dongle");
-                    Insurance.State = new Unknown(this);
-                }
-            }
-            else
-            {
-                Dus.Trace2($"[{Insurance.LicenseName}] Conditions are NOT met to activate");
-            }
-        }
-    }
-
-    public class Active : ActivationState
-    {
-        public Active(Insurance insurance) : base(insurance)
-        {
-        }
-
-        public Active(ActivationState state) : base(state) { }
-
-        public override bool IsFeatureActive()
-        {
-            return true;
-        }
-
-        public override void SetFeatureActive()
-        {
-            Dus.Trace2($"[{Insurance.LicenseName}] SetFeatureActive");
-            if (Insurance.LicenseMonitor.IsFeatureLicensed(Insurance.LicenseName) &&
-                Insurance.LicenseMonitor.GetCounterValue(Insurance.LicenseName) > 0)
-            {
-                Dus.Trace2($"[{Insurance.LicenseName}] Conditions are met to activate");
-
-                // If conditions are met then set LicenseMonitor
-                Insurance.LicenseMonitor.SetLicenseActivationState(Insurance.LicenseName, Ixvera.IFace.Systemconfig.ActivationState.Enabled);
-
-                // Dongle write is mandatory. If not-successful, go in Unkwown.
-                if (Insurance.LicenseMonitor.GetLicenseActivationState(Insurance.LicenseName) == Ixvera.IFace.Systemconfig.ActivationState.Enabled)
-                {
-                    Dus.Trace2($"[{Insurance.LicenseName}] Activation state successfully written on the dongle");
-                    Insurance.State = new Active(this);
-                }
-                else
-                {
-                    Dus.Trace2($"[{Insurance.LicenseName}] Failed to write activation state on the dongle");
-                    Insurance.State = new Unknown(this);
-                }
-            }
-            else
-            {
-                Dus.Trace2($"[{Insurance.LicenseName}] Conditions are NOT met to activate");
-            }
-        }
-    }
-
-    public class Disabled : ActivationState
-    {
-        public Disabled(Insurance insurance) : base(insurance)
-        {
-        }
-
-        public Disabled(ActivationState state) : base(state) { }
-
-        public override bool IsFeatureActive()
-        {
-            return false;
-        }
-
-        public override void SetFeatureActive()
-        {
-            Dus.Trace2($"[{Insurance.LicenseName}] SetFeatureActive");
-            if (Insurance.Reactivable)
-            {
-                if (Insurance.LicenseMonitor.IsFeatureLicensed(Insurance.LicenseName) &&
-                Insurance.LicenseMonitor.GetCounterValue(Insurance.LicenseName) > 0)
-                {
-                    Dus.Trace2($"[{Insurance.LicenseName}] Conditions are met to activate");
-
-                    // If conditions are met then set LicenseMonitor
-                    Insurance.LicenseMonitor.SetLicenseActivationState(Insurance.LicenseName, Ixvera.IFace.Systemconfig.ActivationState.Enabled);
-
-                    // Dongle write is mandatory. If not-successful, go in Unkwown.
-                    if (Insurance.LicenseMonitor.GetLicenseActivationState(Insurance.LicenseName) == Ixvera.IFace.Systemconfig.ActivationState.Enabled)
-                    {
-                        Dus.Trace2($"[{Insurance.LicenseName}] Activation state successfully written on the dongle");
-                        Insurance.State = new Active(this);
-                    }
-                    else
-                    {
-                        Dus.Trace2($"[{Insurance.LicenseName}] Failed to write activation state on the dongle");
-                        Insurance.State = new Unknown(this);
-                    }
-                }
-                else
-                {
-                    Dus.Trace2($"[{Insurance.LicenseName}] Conditions are NOT met to activate");
-                }
-            }
-            else
-            {
-                Dus.Trace2($"[{Insurance.LicenseName}]  Cannot reactivate when it is disabled");
-            }
-        }
-    }
-
 }
