@@ -1,5 +1,5 @@
 // Stand-in for the maker's persistence schema Ixvera.ctlrsvc.Persist.Types and Ixvera.ctlrsvc.Persist.Core:
-// the ids of resources and attributes and the enums of their values. Numbers that the first commit
+// the ids of resources and attributes and the enums of their values. Numbers that the service
 // writes as literals keep those values; an attribute that one file writes under one name and another
 // reads under another name has one id.
 using Ixvera.IFace.Persisti;

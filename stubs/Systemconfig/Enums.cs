@@ -1,5 +1,5 @@
 // Stand-in for the enums of the maker's interface package Ixvera.IFace.Systemconfig (the config
-// service's client interface). The first commit spells several of them in more than one way; where
+// service's client interface). The service spells several of them in more than one way; where
 // one file sets a value under one spelling and another reads it under another, the second spelling
 // is written as an alias of the first.
 namespace Ixvera.IFace.Systemconfig
@@ -59,7 +59,7 @@ namespace Ixvera.IFace.Systemconfig
 
 	public enum AutoconfigEnvironment { PROD, BETA, ProductionEnvironment = PROD, TestEnvironment = BETA }
 
-	// values 0-24; the first and the last two are named in the first commit
+	// values 0-24; only the first and the last two are named
 	public enum ExternalFinisherType { ExFinisherPostPress = 0, FreeForUse_DFE = 23, FreeForUse_OLF = 24 }
 
 	// values 0-4; persistence's "none" (0) maps to 4

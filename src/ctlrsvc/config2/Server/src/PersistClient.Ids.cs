@@ -4,8 +4,7 @@ using Ixvera.ctlrsvc.Persist.Types;
 namespace Ixvera.Ctlrsvc.Config2
 {
 	/// <summary>
-	/// Ids of the persistence attributes and resources that the partial files use by their bare names.
-	/// Where another file reaches the same attribute under another name, the id is that name's.
+	/// Ids of the persistence attributes and resources that PersistClient reads and writes by their bare names.
 	/// </summary>
 	public partial class PersistClient
 	{
