@@ -128,24 +128,24 @@ namespace Ixvera.Ctlrsvc.Config2
 
             List<PocEntry> pocEntries = new List<PocEntry>();
 
-            IResource resPocAction = mPersistServerSession.GetResourceByPath(@"RES_CTLRSVC_SETTINGS/RES_SYSTEMCONFIG/RES_LIST_KOM_ACTIONS", out success);
+            IResource resPocActions = mPersistServerSession.GetResourceByPath(@"RES_CTLRSVC_SETTINGS/RES_SYSTEMCONFIG/RES_LIST_KOM_ACTIONS", out success);
             Dus.Assert(success, "RES_CTLRSVC_SETTINGS/RES_SYSTEMCONFIG/RES_LIST_KOM_ACTIONS not found");
 
-            List<IResource> pocActions = resPocAction.GetAllChildResources();
+            List<IResource> pocActions = resPocActions.GetAllChildResources();
 
             foreach (IResource res in pocActions)
             {
                 if (!enabledOnly || res.GetBooleanAttribute(ATTR_ENABLED))
                 {
-                    PocEntry pe = default(PocEntry);
+                    PocEntry pocEntry = default(PocEntry);
 
-                    pe.Id = res.GetIntAttribute(ATTR_ID);
-                    pe.Description = res.GetStringAttribute(ATTR_DESCRIPTION_STRING);
-                    pe.Enabled = res.GetBooleanAttribute(ATTR_ENABLED);
-                    pe.Configurable = res.GetBooleanAttribute(ATTR_CONFIGURABLE);
-                    pe.Mri = res.GetStringAttribute(ATTR_MRI_PATH);
+                    pocEntry.Id = res.GetIntAttribute(ATTR_ID);
+                    pocEntry.Description = res.GetStringAttribute(ATTR_DESCRIPTION_STRING);
+                    pocEntry.Enabled = res.GetBooleanAttribute(ATTR_ENABLED);
+                    pocEntry.Configurable = res.GetBooleanAttribute(ATTR_CONFIGURABLE);
+                    pocEntry.Mri = res.GetStringAttribute(ATTR_MRI_PATH);
 
-                    pocEntries.Add(pe);
+                    pocEntries.Add(pocEntry);
                 }
             }
 
@@ -165,10 +165,10 @@ namespace Ixvera.Ctlrsvc.Config2
             bool success = false;
             bool pocActionFound = false;
 
-            IResource resPocAction = mPersistServerSession.GetResourceByPath(@"RES_CTLRSVC_SETTINGS/RES_SYSTEMCONFIG/RES_LIST_KOM_ACTIONS", out success);
+            IResource resPocActions = mPersistServerSession.GetResourceByPath(@"RES_CTLRSVC_SETTINGS/RES_SYSTEMCONFIG/RES_LIST_KOM_ACTIONS", out success);
             Dus.Assert(success, "RES_CTLRSVC_SETTINGS/RES_SYSTEMCONFIG/RES_LIST_KOM_ACTIONS not found");
 
-            List<IResource> pocActions = resPocAction.GetAllChildResources();
+            List<IResource> pocActions = resPocActions.GetAllChildResources();
 
             foreach (IResource res in pocActions)
             {

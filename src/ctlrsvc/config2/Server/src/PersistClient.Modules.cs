@@ -293,20 +293,20 @@ namespace Ixvera.Ctlrsvc.Config2
                 res_prop.Temporary = false;
                 res_prop.Access = AccessType.RW_ALL;
 
-                AttributeItem att_1 = new AttributeItem();
-                att_1.Id = ATTR_NAME;
+                AttributeItem att_name = new AttributeItem();
+                att_name.Id = ATTR_NAME;
 
-                AttributeItem att_2 = new AttributeItem();
-                att_2.Id = ATTR_NEW;
+                AttributeItem att_new = new AttributeItem();
+                att_new.Id = ATTR_NEW;
 
                 res = mResListModules.CreateChildResource(ResType.RESTYPE_MODULE, res_prop, out _found);
                 Dus.Assert(_found, "Failed creating child resource");
 
-                att_1.Value = moduleName;
-                att_2.Value = "0";
+                att_name.Value = moduleName;
+                att_new.Value = "0";
                 
-                res.CreateAttribute(att_1);
-                res.CreateAttribute(att_2);
+                res.CreateAttribute(att_name);
+                res.CreateAttribute(att_new);
 
                 mResListModules.AddChildResource(res);
             }
@@ -341,31 +341,31 @@ namespace Ixvera.Ctlrsvc.Config2
                 res_prop.Temporary = false;
                 res_prop.Access = AccessType.RW_ALL;
 
-                AttributeItem att_1 = new AttributeItem();
-                att_1.Id = ATTR_NAME;
+                AttributeItem att_name = new AttributeItem();
+                att_name.Id = ATTR_NAME;
 
-                AttributeItem att_2 = new AttributeItem();
-                att_2.Id = ATTR_NEW;
+                AttributeItem att_new = new AttributeItem();
+                att_new.Id = ATTR_NEW;
                 
                 AttributeItem att_avail = new AttributeItem();
                 att_avail.Id = ATTR_AVAILABLE;
 
                 res = mResListModules.CreateChildResource(ResType.RESTYPE_MODULE, res_prop, out _found);
                 
-                att_1.Properties = new AttributeProperties();
-                att_2.Properties = new AttributeProperties();
+                att_name.Properties = new AttributeProperties();
+                att_new.Properties = new AttributeProperties();
                 att_avail.Properties = new AttributeProperties();
-                att_1.Properties.Access = AccessType.RW_ALL;
-                att_2.Properties.Access = AccessType.RW_ALL;
+                att_name.Properties.Access = AccessType.RW_ALL;
+                att_new.Properties.Access = AccessType.RW_ALL;
                 att_avail.Properties.Access = AccessType.RW_ALL;
 
                 Dus.Assert(_found, "Failed creating child resource");
-                att_1.Value = moduleName;
-                att_2.Value = "0";
+                att_name.Value = moduleName;
+                att_new.Value = "0";
                 att_avail.Value = "0";
 
-                res.CreateAttribute(att_1);
-                res.CreateAttribute(att_2);
+                res.CreateAttribute(att_name);
+                res.CreateAttribute(att_new);
                 res.CreateAttribute(att_avail);
 
                 res.SetBooleanAttribute(ATTR_NEW, false);    //new
@@ -444,31 +444,31 @@ namespace Ixvera.Ctlrsvc.Config2
                 res_prop.Temporary = false;
                 res_prop.Access = AccessType.RW_ALL;
 
-                AttributeItem att_1 = new AttributeItem();
-                att_1.Id = ATTR_NAME;
+                AttributeItem att_name = new AttributeItem();
+                att_name.Id = ATTR_NAME;
 
-                AttributeItem att_2 = new AttributeItem();
-                att_2.Id = ATTR_NEW;
+                AttributeItem att_new = new AttributeItem();
+                att_new.Id = ATTR_NEW;
 
                 AttributeItem att_3 = new AttributeItem();
                 att_3.Id = ATTR_AVAILABLE;
 
-                att_1.Properties = new AttributeProperties();
-                att_2.Properties = new AttributeProperties();
+                att_name.Properties = new AttributeProperties();
+                att_new.Properties = new AttributeProperties();
                 att_3.Properties = new AttributeProperties();
-                att_1.Properties.Access = AccessType.RW_ALL;
-                att_2.Properties.Access = AccessType.RW_ALL;
+                att_name.Properties.Access = AccessType.RW_ALL;
+                att_new.Properties.Access = AccessType.RW_ALL;
                 att_3.Properties.Access = AccessType.RW_ALL;
 
                 mod_res = mResListModules.CreateChildResource(ResType.RESTYPE_MODULE, res_prop, out _found);
                 Dus.Assert(_found, "Failed creating child resource");
 
-                att_1.Value = moduleName;
-                att_2.Value = "0";
+                att_name.Value = moduleName;
+                att_new.Value = "0";
 
                 att_3.Value = "0";
-                mod_res.CreateAttribute(att_1);
-                mod_res.CreateAttribute(att_2);
+                mod_res.CreateAttribute(att_name);
+                mod_res.CreateAttribute(att_new);
 
                 mod_res.CreateAttribute(att_3);
                 mod_res.SetBooleanAttribute(ATTR_NEW, false);  //new
@@ -508,30 +508,30 @@ namespace Ixvera.Ctlrsvc.Config2
                 res_prop.Temporary = false;
                 res_prop.Access = AccessType.RW_ALL;
 
-                AttributeItem att_1 = new AttributeItem();
-                att_1.Id = ATTR_NAME;
+                AttributeItem att_name = new AttributeItem();
+                att_name.Id = ATTR_NAME;
 
-                AttributeItem att_2 = new AttributeItem();
-                att_2.Id = ATTR_NEW;
+                AttributeItem att_new = new AttributeItem();
+                att_new.Id = ATTR_NEW;
 
                 AttributeItem att_3 = new AttributeItem();
                 att_3.Id = ATTR_AVAILABLE;
                 
-                att_1.Properties = new AttributeProperties();
-                att_2.Properties = new AttributeProperties();
+                att_name.Properties = new AttributeProperties();
+                att_new.Properties = new AttributeProperties();
                 att_3.Properties = new AttributeProperties();
-                att_1.Properties.Access = AccessType.RW_ALL;
-                att_2.Properties.Access = AccessType.RW_ALL;
+                att_name.Properties.Access = AccessType.RW_ALL;
+                att_new.Properties.Access = AccessType.RW_ALL;
                 att_3.Properties.Access = AccessType.RW_ALL;
 
                 mod_res = mResListModules.CreateChildResource(ResType.RESTYPE_MODULE, res_prop, out _found);
                 Dus.Assert(_found, "Failed creating child resource");
 
-                att_1.Value = moduleName;
-                att_2.Value = "0";
+                att_name.Value = moduleName;
+                att_new.Value = "0";
                 att_3.Value = "0";
-                mod_res.CreateAttribute(att_1);
-                mod_res.CreateAttribute(att_2);
+                mod_res.CreateAttribute(att_name);
+                mod_res.CreateAttribute(att_new);
                 mod_res.CreateAttribute(att_3);
 
                 mod_res.SetBooleanAttribute(ATTR_NEW, false);  //new

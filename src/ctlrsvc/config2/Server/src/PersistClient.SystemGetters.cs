@@ -1,7 +1,6 @@
 using Ixvera.Proglibs.Dus;
 using Ixvera.IFace.Systemconfig;
 using Ixvera.IFace.Persisti;
-using Ixvera.Ctlrsvc.Config2;
 using PersistTypes = Ixvera.ctlrsvc.Persist.Types;
 
 namespace Ixvera.Ctlrsvc.Config2
@@ -15,18 +14,18 @@ namespace Ixvera.Ctlrsvc.Config2
 		public string GetProductPresentationName()
 		{
 			Dus.Trace2("GetProductPresentationName ");
-			Dus.Assert(this.mResourceSystemSettings.HasAttribute(220), "ATTR_PRODUCT_NAME not found");
-			string stringAttribute = this.mResourceSystemSettings.GetStringAttribute(220);
-			Dus.Trace2("GetProductPresentationName: " + stringAttribute);
-			return stringAttribute;
+			Dus.Assert(this.mResourceSystemSettings.HasAttribute(PersistTypes.Rem.ATTR_PRODUCT_NAME), "ATTR_PRODUCT_NAME not found");
+			string presentationName = this.mResourceSystemSettings.GetStringAttribute(PersistTypes.Rem.ATTR_PRODUCT_NAME);
+			Dus.Trace2("GetProductPresentationName: " + presentationName);
+			return presentationName;
 		}
 		public string GetProductPresentationNameExternalInterface()
 		{
 			Dus.Trace2("GetProductPresentationNameExternalInterface ");
-			Dus.Assert(this.mResourceSystemSettings.HasAttribute(221), "ATTR_PRODUCT_NAME_EXTERNAL_INTERFACE not found");
-			string stringAttribute = this.mResourceSystemSettings.GetStringAttribute(221);
-			Dus.Trace2("GetProductPresentationNameExternalInterface: " + stringAttribute);
-			return stringAttribute;
+			Dus.Assert(this.mResourceSystemSettings.HasAttribute(PersistTypes.Rem.ATTR_PRODUCT_NAME_EXTERNAL_INTERFACE), "ATTR_PRODUCT_NAME_EXTERNAL_INTERFACE not found");
+			string presentationName = this.mResourceSystemSettings.GetStringAttribute(PersistTypes.Rem.ATTR_PRODUCT_NAME_EXTERNAL_INTERFACE);
+			Dus.Trace2("GetProductPresentationNameExternalInterface: " + presentationName);
+			return presentationName;
 		}
 		public string GetSerialNumber()
 		{
@@ -72,16 +71,16 @@ namespace Ixvera.Ctlrsvc.Config2
 		public string GetControllerSerialNumber()
 		{
 			Dus.Trace2("GetControllerSerialNumber: ");
-			string stringAttribute = this.mResSystemConfig.GetStringAttribute(875);
-			Dus.Trace2("GetControllerSerialNumber: " + stringAttribute);
-			return stringAttribute;
+			string controllerSerialNumber = this.mResSystemConfig.GetStringAttribute((int)PersistTypes.RemSI_SYSTEMCONFIG_ATTR.ATTR_CONTROLLER_SERIAL_NO);
+			Dus.Trace2("GetControllerSerialNumber: " + controllerSerialNumber);
+			return controllerSerialNumber;
 		}
 		public bool GetIsDeviceSimulator()
 		{
 			Dus.Trace2("GetIsDeviceSimulator: ");
-			bool booleanAttribute = this.mResSystemConfig.GetBooleanAttribute(1388);
-			Dus.Trace2("GetIsDeviceSimulator: " + booleanAttribute.ToString());
-			return booleanAttribute;
+			bool isDeviceSimulator = this.mResSystemConfig.GetBooleanAttribute((int)PersistTypes.RemSI_SYSTEMCONFIG_ATTR.ATTR_IS_DEVICE_SIMULATOR);
+			Dus.Trace2("GetIsDeviceSimulator: " + isDeviceSimulator.ToString());
+			return isDeviceSimulator;
 		}
 		public ProductName GetProductName()
 		{
@@ -208,87 +207,86 @@ namespace Ixvera.Ctlrsvc.Config2
 		public string GetConfigType()
 		{
 			Dus.Trace2("GetConfigType: ");
-			Dus.Assert(this.mResSystemConfig.HasAttribute(429), "ATTR_CONFIG_TYPE not found");
-			string stringAttribute = this.mResSystemConfig.GetStringAttribute(429);
-			Dus.Trace2("GetConfigType: " + stringAttribute);
-			return stringAttribute;
+			Dus.Assert(this.mResSystemConfig.HasAttribute((int)PersistTypes.RemSI_SYSTEMCONFIG_ATTR.ATTR_MACHINE_TYPE), "ATTR_CONFIG_TYPE not found");
+			string configType = this.mResSystemConfig.GetStringAttribute((int)PersistTypes.RemSI_SYSTEMCONFIG_ATTR.ATTR_MACHINE_TYPE);
+			Dus.Trace2("GetConfigType: " + configType);
+			return configType;
 		}
 		public string GetSnmpReadCommunity()
 		{
 			Dus.Trace2("GetSnmpReadCommunity: ");
-			bool param;
-			IResource childResourceByPath = this.mResourceRemCtrlSettings.GetChildResourceByPath("RES_SNMP_SETTINGS", out param);
-			Dus.Assert(param, "RES_SNMP_SETTINGS not found");
-			string stringAttribute = childResourceByPath.GetStringAttribute(368);
-			Dus.Trace2("GetSnmpReadCommunity: " + stringAttribute);
-			return stringAttribute;
+			bool found;
+			IResource snmpSettings = this.mResourceRemCtrlSettings.GetChildResourceByPath("RES_SNMP_SETTINGS", out found);
+			Dus.Assert(found, "RES_SNMP_SETTINGS not found");
+			string readCommunity = snmpSettings.GetStringAttribute(368);
+			Dus.Trace2("GetSnmpReadCommunity: " + readCommunity);
+			return readCommunity;
 		}
 		public Language GetSystemLanguage()
 		{
 			Dus.Trace2("GetSystemLanguage: ");
-			Dus.Assert(this.mResourceSystemSettings.HasAttribute(94), "ATTR_SYSTEM_LANGUAGE not found");
-			PersistTypes.RemLanguageEnum intAttribute = (PersistTypes.RemLanguageEnum)this.mResourceSystemSettings.GetIntAttribute(94);
-			Dus.Trace2("GetSystemLanguage: " + intAttribute);
-			return PersistClient.mRem2ConfigLanguage[intAttribute];
+			Dus.Assert(this.mResourceSystemSettings.HasAttribute((int)PersistTypes.RemSYSTEMSETTINGS_ATTR.ATTR_LANGUAGE), "ATTR_SYSTEM_LANGUAGE not found");
+			PersistTypes.RemLanguageEnum remLanguage = (PersistTypes.RemLanguageEnum)this.mResourceSystemSettings.GetIntAttribute((int)PersistTypes.RemSYSTEMSETTINGS_ATTR.ATTR_LANGUAGE);
+			Dus.Trace2("GetSystemLanguage: " + remLanguage);
+			return PersistClient.mRem2ConfigLanguage[remLanguage];
 		}
 		public string GetVendorPresentationName()
 		{
 			Dus.Trace2("GetVendorPresentationName: ");
-			string stringAttribute = this.mResSystemConfig.GetStringAttribute(570);
-			Dus.Trace2("GetVendorPresentationName: " + stringAttribute);
-			return stringAttribute;
+			string vendorName = this.mResSystemConfig.GetStringAttribute(570);
+			Dus.Trace2("GetVendorPresentationName: " + vendorName);
+			return vendorName;
 		}
 		public string GetPrinterLocation()
 		{
 			Dus.Trace2("GetPrinterLocation ");
-			Dus.Assert(this.mResSystemConfig.HasAttribute(216), "ATTR_PRINTER_LOCATION not found");
-			string stringAttribute = this.mResSystemConfig.GetStringAttribute(216);
-			Dus.Trace2("GetPrinterLocation: " + stringAttribute);
-			return stringAttribute;
+			Dus.Assert(this.mResSystemConfig.HasAttribute((int)PersistTypes.RemSI_SYSTEMCONFIG_ATTR.ATTR_PRINTER_LOCATION), "ATTR_PRINTER_LOCATION not found");
+			string location = this.mResSystemConfig.GetStringAttribute((int)PersistTypes.RemSI_SYSTEMCONFIG_ATTR.ATTR_PRINTER_LOCATION);
+			Dus.Trace2("GetPrinterLocation: " + location);
+			return location;
 		}
 		public bool GetAutoconfigurationNeeded()
 		{
 			Dus.Trace2("GetAutoconfigurationNeeded ");
-			Dus.Assert(this.mResSystemConfig.HasAttribute(670), "ATTR_AUTOCONFIG_NEEDED not found");
-			bool booleanAttribute = true;
-			booleanAttribute = this.mResSystemConfig.GetBooleanAttribute(670);
-			Dus.Trace2("GetAutoconfigurationNeeded: " + booleanAttribute.ToString());
-			return booleanAttribute;
+			Dus.Assert(this.mResSystemConfig.HasAttribute((int)PersistTypes.RemSI_SYSTEMCONFIG_ATTR.ATTR_AUTOCONFIG_NEEDED), "ATTR_AUTOCONFIG_NEEDED not found");
+			bool autoconfigNeeded = this.mResSystemConfig.GetBooleanAttribute((int)PersistTypes.RemSI_SYSTEMCONFIG_ATTR.ATTR_AUTOCONFIG_NEEDED);
+			Dus.Trace2("GetAutoconfigurationNeeded: " + autoconfigNeeded.ToString());
+			return autoconfigNeeded;
 		}
 		public bool GetColorGripPresent()
 		{
 			Dus.Trace2("GetColorGripPresent ");
 			bool result = false;
-			bool param;
-			IResource resourceByPath = this.mPersistServerSession.GetResourceByPath("RES_CTLRSVC_SETTINGS/RES_SYSTEMCONFIG", out param);
-			Dus.Assert(param, "RES_SYSTEMCONFIG not found");
-			if (resourceByPath.HasAttribute(808))
+			bool found;
+			IResource resSystemConfig = this.mPersistServerSession.GetResourceByPath("RES_CTLRSVC_SETTINGS/RES_SYSTEMCONFIG", out found);
+			Dus.Assert(found, "RES_SYSTEMCONFIG not found");
+			if (resSystemConfig.HasAttribute((int)PersistTypes.RemSI_SYSTEMCONFIG_ATTR.ATTR_COLOR_GRIP_PRESENT))
 			{
-				result = resourceByPath.GetBooleanAttribute(808);
+				result = resSystemConfig.GetBooleanAttribute((int)PersistTypes.RemSI_SYSTEMCONFIG_ATTR.ATTR_COLOR_GRIP_PRESENT);
 				Dus.Trace2("GetColorGripPresent: " + result.ToString());
 			}
 			return result;
 		}
 		public void setMicrPresent(bool present)
 		{
-			bool param;
-			IResource resourceByPath = this.mPersistServerSession.GetResourceByPath("RES_CTLRSVC_SETTINGS/RES_SYSTEMCONFIG", out param);
-			Dus.Assert(param, "RES_SYSTEMCONFIG not found");
-			if (resourceByPath.HasAttribute(809))
+			bool found;
+			IResource resSystemConfig = this.mPersistServerSession.GetResourceByPath("RES_CTLRSVC_SETTINGS/RES_SYSTEMCONFIG", out found);
+			Dus.Assert(found, "RES_SYSTEMCONFIG not found");
+			if (resSystemConfig.HasAttribute(809))
 			{
 				Dus.Trace2("setMicrPresent: " + present.ToString());
-				resourceByPath.SetBooleanAttribute(809, present);
+				resSystemConfig.SetBooleanAttribute(809, present);
 			}
 		}
 		public bool getMicrPresent()
 		{
 			bool result = false;
-			bool param;
-			IResource resourceByPath = this.mPersistServerSession.GetResourceByPath("RES_CTLRSVC_SETTINGS/RES_SYSTEMCONFIG", out param);
-			Dus.Assert(param, "RES_SYSTEMCONFIG not found");
-			if (resourceByPath.HasAttribute(809))
+			bool found;
+			IResource resSystemConfig = this.mPersistServerSession.GetResourceByPath("RES_CTLRSVC_SETTINGS/RES_SYSTEMCONFIG", out found);
+			Dus.Assert(found, "RES_SYSTEMCONFIG not found");
+			if (resSystemConfig.HasAttribute(809))
 			{
-				result = resourceByPath.GetBooleanAttribute(809);
+				result = resSystemConfig.GetBooleanAttribute(809);
 				Dus.Trace2("getMicrPresent: " + result.ToString());
 			}
 			return result;
@@ -297,10 +295,10 @@ namespace Ixvera.Ctlrsvc.Config2
 		{
 			Dus.Trace2("GetCountDuplexAsSimplex ");
 			bool result = false;
-			bool param;
-			IResource resourceByPath = this.mPersistServerSession.GetResourceByPath("RES_DVCPRX_SETTINGS/RES_LIST_BILLING_COUNTERS", out param);
-			Dus.Assert(param, "RES_LIST_BILLING_COUNTERS not found");
-			result = resourceByPath.GetBooleanAttribute(467);
+			bool found;
+			IResource resListBillingCounters = this.mPersistServerSession.GetResourceByPath("RES_DVCPRX_SETTINGS/RES_LIST_BILLING_COUNTERS", out found);
+			Dus.Assert(found, "RES_LIST_BILLING_COUNTERS not found");
+			result = resListBillingCounters.GetBooleanAttribute((int)PersistTypes.RemDPRX_SYSTEMSETTINGS_ATTR.ATTR_COUNT_DUPLEX_AS_SIMPLEX);
 			Dus.Trace2("GetCountDuplexAsSimplex: " + result.ToString());
 			return result;
 		}
@@ -308,10 +306,10 @@ namespace Ixvera.Ctlrsvc.Config2
 		{
 			Dus.Trace2("GetCountLargeAsMedium ");
 			bool result = true;
-			bool param;
-			IResource resourceByPath = this.mPersistServerSession.GetResourceByPath("RES_DVCPRX_SETTINGS/RES_LIST_BILLING_COUNTERS", out param);
-			Dus.Assert(param, "RES_LIST_BILLING_COUNTERS not found");
-			result = resourceByPath.GetBooleanAttribute(466);
+			bool found;
+			IResource resListBillingCounters = this.mPersistServerSession.GetResourceByPath("RES_DVCPRX_SETTINGS/RES_LIST_BILLING_COUNTERS", out found);
+			Dus.Assert(found, "RES_LIST_BILLING_COUNTERS not found");
+			result = resListBillingCounters.GetBooleanAttribute((int)PersistTypes.RemDPRX_SYSTEMSETTINGS_ATTR.ATTR_COUNT_LARGE_AS_MEDIUM);
 			Dus.Trace2("GetCountLargeAsMedium: " + result.ToString());
 			return result;
 		}
@@ -319,10 +317,10 @@ namespace Ixvera.Ctlrsvc.Config2
 		{
 			Dus.Trace2("GetEngineGenerationType ");
 			EngineGeneration result = EngineGeneration.UNDEFINED;
-			if (this.mResSystemConfig.HasAttribute(810))
+			if (this.mResSystemConfig.HasAttribute((int)PersistTypes.RemSI_SYSTEMCONFIG_ATTR.ATTR_ENGINE_GENERATION))
 			{
-				PersistTypes.RemEngineGenerationEnum intAttribute = (PersistTypes.RemEngineGenerationEnum)this.mResSystemConfig.GetIntAttribute(810);
-				switch (intAttribute)
+				PersistTypes.RemEngineGenerationEnum remEngineGeneration = (PersistTypes.RemEngineGenerationEnum)this.mResSystemConfig.GetIntAttribute((int)PersistTypes.RemSI_SYSTEMCONFIG_ATTR.ATTR_ENGINE_GENERATION);
+				switch (remEngineGeneration)
 				{
 				case PersistTypes.RemEngineGenerationEnum.ENGINE_UNDEFINED:
 					result = EngineGeneration.UNDEFINED;
@@ -337,7 +335,7 @@ namespace Ixvera.Ctlrsvc.Config2
 					result = EngineGeneration.GEN_3;
 					break;
 				default:
-					Dus.Fatal("Unknown RemEngineGenerationEnum value" + intAttribute, Dus.SDSCat.SDSC_DEBUG_START_UP_CODE);
+					Dus.Fatal("Unknown RemEngineGenerationEnum value" + remEngineGeneration, Dus.SDSCat.SDSC_DEBUG_START_UP_CODE);
 					break;
 				}
 			}
@@ -347,27 +345,25 @@ namespace Ixvera.Ctlrsvc.Config2
 		public bool IsUpgradingAllowed()
 		{
 			Dus.Trace2("IsUpgradingAllowed ");
-			Dus.Assert(this.mResSystemConfig.HasAttribute(1181), "ATTR_UPGRADING_ALLOWED not found");
-			bool booleanAttribute = true;
-			booleanAttribute = this.mResSystemConfig.GetBooleanAttribute(1181);
-			Dus.Trace2("IsUpgradingAllowed: " + booleanAttribute.ToString());
-			return booleanAttribute;
+			Dus.Assert(this.mResSystemConfig.HasAttribute((int)PersistTypes.RemSI_SYSTEMCONFIG_ATTR.ATTR_SW_UPGRADE_ALLOWED), "ATTR_UPGRADING_ALLOWED not found");
+			bool upgradingAllowed = this.mResSystemConfig.GetBooleanAttribute((int)PersistTypes.RemSI_SYSTEMCONFIG_ATTR.ATTR_SW_UPGRADE_ALLOWED);
+			Dus.Trace2("IsUpgradingAllowed: " + upgradingAllowed.ToString());
+			return upgradingAllowed;
 		}
 		public ConsoleType GetConsoleType()
 		{
 			Dus.Trace2("GetConsoleType");
-			Dus.Assert(this.mResourceServicesSettings.HasAttribute(431), "ATTR_CONSOLE_TYPE not found");
-			PersistTypes.RemConsoleTypeEnum intAttribute = (PersistTypes.RemConsoleTypeEnum)this.mResourceServicesSettings.GetIntAttribute(431);
-			Dus.Trace2("GetConsoleType: " + intAttribute);
-			return PersistClient.mRem2ConfigConsole[intAttribute];
+			Dus.Assert(this.mResourceServicesSettings.HasAttribute((int)PersistTypes.RemSI_SERVICES_SETTINGS_ATTR.ATTR_UI_TYPE), "ATTR_CONSOLE_TYPE not found");
+			PersistTypes.RemConsoleTypeEnum remConsoleType = (PersistTypes.RemConsoleTypeEnum)this.mResourceServicesSettings.GetIntAttribute((int)PersistTypes.RemSI_SERVICES_SETTINGS_ATTR.ATTR_UI_TYPE);
+			Dus.Trace2("GetConsoleType: " + remConsoleType);
+			return PersistClient.mRem2ConfigConsole[remConsoleType];
 		}
 		public AutoconfigEnvironment GetAutoconfigEnvironment()
 		{
 			Dus.Trace2("GetAutoconfigEnvironment ");
-			Dus.Assert(this.mResSystemConfig.HasAttribute(706), "ATTR_AUTOCONFIG_USE_TEST_ENVIRONMENT not found");
-			bool flag = this.mResSystemConfig.GetIntAttribute(706) == 1;
+			Dus.Assert(this.mResSystemConfig.HasAttribute(PersistTypes.PersistConst.ATTR_AUTOCONFIG_USE_TEST_ENVIRONMENT), "ATTR_AUTOCONFIG_USE_TEST_ENVIRONMENT not found");
 			AutoconfigEnvironment result = AutoconfigEnvironment.PROD;
-			if (flag)
+			if (this.mResSystemConfig.GetIntAttribute(PersistTypes.PersistConst.ATTR_AUTOCONFIG_USE_TEST_ENVIRONMENT) == 1)
 			{
 				result = AutoconfigEnvironment.BETA;
 			}
@@ -377,10 +373,10 @@ namespace Ixvera.Ctlrsvc.Config2
 		public Brand GetBrand()
 		{
 			Dus.Trace2("GetBrand");
-			Dus.Assert(this.mResSystemConfig.HasAttribute(671), "ATTR_BRAND not found");
+			Dus.Assert(this.mResSystemConfig.HasAttribute((int)PersistTypes.RemSI_SYSTEMCONFIG_ATTR.ATTR_BRAND), "ATTR_BRAND not found");
 			Brand result = Brand.BETA;
-			PersistTypes.RemBrandEnum intAttribute = (PersistTypes.RemBrandEnum)this.mResSystemConfig.GetIntAttribute(671);
-			switch (intAttribute)
+			PersistTypes.RemBrandEnum remBrand = (PersistTypes.RemBrandEnum)this.mResSystemConfig.GetIntAttribute((int)PersistTypes.RemSI_SYSTEMCONFIG_ATTR.ATTR_BRAND);
+			switch (remBrand)
 			{
 			case PersistTypes.RemBrandEnum.BRAND_IXVERA:
 				result = Brand.IXVERA;
@@ -392,7 +388,7 @@ namespace Ixvera.Ctlrsvc.Config2
 				result = Brand.BETA;
 				break;
 			default:
-				Dus.Fatal("Unknown RemBrandEnum value" + intAttribute, Dus.SDSCat.SDSC_DEBUG_START_UP_CODE);
+				Dus.Fatal("Unknown RemBrandEnum value" + remBrand, Dus.SDSCat.SDSC_DEBUG_START_UP_CODE);
 				break;
 			}
 			Dus.Trace2("GetBrand: " + result);

@@ -150,10 +150,10 @@ namespace Ixvera.Ctlrsvc.Config2 {
         public void SetCountDuplexAsSimplex(bool duplexAsSimplex) {
             Dus.Trace("SetCountDuplexAsSimplex: " + duplexAsSimplex);
             bool ok;
-            IResource resListOfConuters =
+            IResource resListOfCounters =
                 mPersistServerSession.GetResourceByPath("RES_DVCPRX_SETTINGS/RES_LIST_BILLING_COUNTERS", out ok);
             Dus.Assert(ok, "RES_LIST_BILLING_COUNTERS not found");
-            resListOfConuters.SetBooleanAttribute((int) RemDPRX_SYSTEMSETTINGS_ATTR.ATTR_COUNT_DUPLEX_AS_SIMPLEX,
+            resListOfCounters.SetBooleanAttribute((int) RemDPRX_SYSTEMSETTINGS_ATTR.ATTR_COUNT_DUPLEX_AS_SIMPLEX,
                 duplexAsSimplex);
         }
 
@@ -172,10 +172,10 @@ namespace Ixvera.Ctlrsvc.Config2 {
         public void SetCountLargeAsMedium(bool largeAsMedium) {
             Dus.Trace("SetCountLargeAsMedium: " + largeAsMedium);
             bool ok;
-            IResource resListOfConuters =
+            IResource resListOfCounters =
                 mPersistServerSession.GetResourceByPath("RES_DVCPRX_SETTINGS/RES_LIST_BILLING_COUNTERS", out ok);
             Dus.Assert(ok, "RES_LIST_BILLING_COUNTERS not found");
-            resListOfConuters.SetBooleanAttribute((int) RemDPRX_SYSTEMSETTINGS_ATTR.ATTR_COUNT_LARGE_AS_MEDIUM,
+            resListOfCounters.SetBooleanAttribute((int) RemDPRX_SYSTEMSETTINGS_ATTR.ATTR_COUNT_LARGE_AS_MEDIUM,
                 largeAsMedium);
         }
 
@@ -400,12 +400,12 @@ namespace Ixvera.Ctlrsvc.Config2 {
             Dus.Assert(
                 mResourceServicesSettings.HasChildResource((int) RemSERVICES_SETTINGS_FLD.RES_SI_SOFTWARE_INFO),
                 "RES_SI_SOFTWARE_INFO not found");
-            IResource SoftwareInfo =
+            IResource softwareInfo =
                 mResourceServicesSettings.GetChildResource((int) RemSERVICES_SETTINGS_FLD.RES_SI_SOFTWARE_INFO);
-            versionNumber = SoftwareInfo.GetIntAttribute((int) RemSOFTWARE_ATTR.ATTR_VERSION_NUMBER);
-            releaseNumber = SoftwareInfo.GetIntAttribute((int) RemSOFTWARE_ATTR.ATTR_RELEASE_NUMBER);
-            levelNumber = SoftwareInfo.GetIntAttribute((int) RemSOFTWARE_ATTR.ATTR_LEVEL_NUMBER);
-            patchNumber = SoftwareInfo.GetIntAttribute((int) RemSOFTWARE_ATTR.ATTR_PATCH_NUMBER);
+            versionNumber = softwareInfo.GetIntAttribute((int) RemSOFTWARE_ATTR.ATTR_VERSION_NUMBER);
+            releaseNumber = softwareInfo.GetIntAttribute((int) RemSOFTWARE_ATTR.ATTR_RELEASE_NUMBER);
+            levelNumber = softwareInfo.GetIntAttribute((int) RemSOFTWARE_ATTR.ATTR_LEVEL_NUMBER);
+            patchNumber = softwareInfo.GetIntAttribute((int) RemSOFTWARE_ATTR.ATTR_PATCH_NUMBER);
             Dus.Trace(
                 "GetControllerVersion: " + versionNumber + "." + releaseNumber + "." + levelNumber + "." + patchNumber);
         }
@@ -415,12 +415,12 @@ namespace Ixvera.Ctlrsvc.Config2 {
             Dus.Trace("GetVersion: ");
             Dus.Assert(mResourceServicesSettings.HasChildResource((int) RemSERVICES_SETTINGS_FLD.RES_SOFTWARE_INFO),
                 "RES_SOFTWARE_INFO not found");
-            IResource SoftwareInfo =
+            IResource softwareInfo =
                 mResourceServicesSettings.GetChildResource((int) RemSERVICES_SETTINGS_FLD.RES_SOFTWARE_INFO);
-            versionNumber = SoftwareInfo.GetIntAttribute((int) RemSOFTWARE_ATTR.ATTR_VERSION_NUMBER);
-            releaseNumber = SoftwareInfo.GetIntAttribute((int) RemSOFTWARE_ATTR.ATTR_RELEASE_NUMBER);
-            levelNumber = SoftwareInfo.GetIntAttribute((int) RemSOFTWARE_ATTR.ATTR_LEVEL_NUMBER);
-            patchNumber = SoftwareInfo.GetIntAttribute((int) RemSOFTWARE_ATTR.ATTR_PATCH_NUMBER);
+            versionNumber = softwareInfo.GetIntAttribute((int) RemSOFTWARE_ATTR.ATTR_VERSION_NUMBER);
+            releaseNumber = softwareInfo.GetIntAttribute((int) RemSOFTWARE_ATTR.ATTR_RELEASE_NUMBER);
+            levelNumber = softwareInfo.GetIntAttribute((int) RemSOFTWARE_ATTR.ATTR_LEVEL_NUMBER);
+            patchNumber = softwareInfo.GetIntAttribute((int) RemSOFTWARE_ATTR.ATTR_PATCH_NUMBER);
             Dus.Trace("GetVersion: " + versionNumber + "." + releaseNumber + "." + levelNumber + "." + patchNumber);
         }
 
@@ -429,9 +429,9 @@ namespace Ixvera.Ctlrsvc.Config2 {
             Dus.Assert(
                 mResourceServicesSettings.HasChildResource((int) RemSERVICES_SETTINGS_FLD.RES_SI_SOFTWARE_INFO),
                 "RES_SI_SOFTWARE_INFO not found");
-            IResource SoftwareInfo =
+            IResource softwareInfo =
                 mResourceServicesSettings.GetChildResource((int) RemSERVICES_SETTINGS_FLD.RES_SI_SOFTWARE_INFO);
-            WriteRemVersion(SoftwareInfo, version_number, release_number, level_number, patch_number);
+            WriteRemVersion(softwareInfo, version_number, release_number, level_number, patch_number);
         }
 
         public void SetAutoconfigurationNeeded(bool configurationNeeded) {

@@ -67,7 +67,7 @@ namespace Ixvera.Ctlrsvc.Config2
 			Ixvera.ctlrsvc.Persist.Types.RemProcessingOrderEnum processingOrderEnum = Ixvera.ctlrsvc.Persist.Types.RemProcessingOrderEnum.RemProcessFaceDown;
 			GetOutputDevice(moduleName, outputTrayName, out resTrayPO, out success);
 			
-			var ProcessingOrderLeadingValues = new System.Collections.Generic.Dictionary<Ixvera.ctlrsvc.Persist.Types.RemProcessingOrderEnum, SheetOrder>() 
+			var processingOrderLeadingValues = new System.Collections.Generic.Dictionary<Ixvera.ctlrsvc.Persist.Types.RemProcessingOrderEnum, SheetOrder>() 
 			{
 				{ Ixvera.ctlrsvc.Persist.Types.RemProcessingOrderEnum.RemProcessFaceDown, SheetOrder.FaceDown },
 				{ Ixvera.ctlrsvc.Persist.Types.RemProcessingOrderEnum.RemProcessFaceUp,   SheetOrder.FaceUp },
@@ -78,7 +78,7 @@ namespace Ixvera.Ctlrsvc.Config2
 			{
 				processingOrderEnum = (Ixvera.ctlrsvc.Persist.Types.RemProcessingOrderEnum)resTrayPO.GetIntAttribute((int)Ixvera.IFace.Persisti.ModulesAttrId.ATTR_OUTPUTDEVICE_PROCESSING_ORDER);
 			}
-			return ProcessingOrderLeadingValues[processingOrderEnum];
+			return processingOrderLeadingValues[processingOrderEnum];
 		}
 
 		public void SetPreferredSheetOrder(string moduleName, string outputTrayName, SheetOrder sheetOrder)
@@ -86,13 +86,13 @@ namespace Ixvera.Ctlrsvc.Config2
 			Ixvera.IFace.Persisti.IResource resTrayPO;
 			GetOutputDeviceAndCreateIfNotExist(moduleName, outputTrayName, out resTrayPO);
 
-			var ProcessingOrderLeadingValues = new System.Collections.Generic.Dictionary<SheetOrder, Ixvera.ctlrsvc.Persist.Types.RemProcessingOrderEnum>() 
+			var processingOrderLeadingValues = new System.Collections.Generic.Dictionary<SheetOrder, Ixvera.ctlrsvc.Persist.Types.RemProcessingOrderEnum>() 
 			{
 				{ SheetOrder.FaceUp,   Ixvera.ctlrsvc.Persist.Types.RemProcessingOrderEnum.RemProcessFaceUp },
 				{ SheetOrder.FaceDown, Ixvera.ctlrsvc.Persist.Types.RemProcessingOrderEnum.RemProcessFaceDown },
 				{ SheetOrder.LastFaceDown,   Ixvera.ctlrsvc.Persist.Types.RemProcessingOrderEnum.RemProcessLastFaceDown }
 			};
-			Ixvera.ctlrsvc.Persist.Types.RemProcessingOrderEnum processingOrderEnum = ProcessingOrderLeadingValues[sheetOrder];
+			Ixvera.ctlrsvc.Persist.Types.RemProcessingOrderEnum processingOrderEnum = processingOrderLeadingValues[sheetOrder];
 
 			if (resTrayPO.HasAttribute((int)Ixvera.IFace.Persisti.ModulesAttrId.ATTR_OUTPUTDEVICE_PROCESSING_ORDER))
 			{
@@ -137,7 +137,7 @@ namespace Ixvera.Ctlrsvc.Config2
 			return orientationLeadValues[orientationEnum];
 		}
 
-		public void SetPreferredHeaderDirection(string moduleName, string outputTrayName, HeaderDirection headDirection)
+		public void SetPreferredHeaderDirection(string moduleName, string outputTrayName, HeaderDirection headerDirection)
 		{
 			Ixvera.IFace.Persisti.IResource resTrayPO;
 			GetOutputDeviceAndCreateIfNotExist(moduleName, outputTrayName, out resTrayPO);
@@ -148,7 +148,7 @@ namespace Ixvera.Ctlrsvc.Config2
 				{ HeaderDirection.ImageBottomLeft, Ixvera.ctlrsvc.Persist.Types.RemOrientationEnum.RemOrientationLandscapeRotated270 },
 				{ HeaderDirection.ImageTopLeft, Ixvera.ctlrsvc.Persist.Types.RemOrientationEnum.RemOrientationPortraitRotated180 }
 			};
-			Ixvera.ctlrsvc.Persist.Types.RemOrientationEnum orientationEnum = headerDirectionLeadValues[headDirection];
+			Ixvera.ctlrsvc.Persist.Types.RemOrientationEnum orientationEnum = headerDirectionLeadValues[headerDirection];
 
 			if (resTrayPO.HasAttribute((int)Ixvera.IFace.Persisti.ModulesAttrId.ATTR_OUTPUTDEVICE_ORIENTATION))
 			{

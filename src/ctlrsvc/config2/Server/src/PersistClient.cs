@@ -272,17 +272,17 @@ namespace Ixvera.Ctlrsvc.Config2
 				ResourceProperties resProp = new ResourceProperties();
 
 				var newModuleName = new AttributeItem { Id = (int) Rem.ATTR_MODULE_NAME };
-				var newModuleCount = new AttributeItem { Id = (int) Rem.ATTR_REM_MODULE_VERSION_TYPE };
+				var newModuleVersionType = new AttributeItem { Id = (int) Rem.ATTR_REM_MODULE_VERSION_TYPE };
 
 				moduleResource = mResListModules.CreateChildResource((int) Rem.RES_MODULE, resProp, out retval);
 				Dus.Assert(retval, "Failed creating child resource");
 
 				newModuleName.Value = moduleName;
-				newModuleCount.Value = "0";
+				newModuleVersionType.Value = "0";
 
 
 				moduleResource.CreateAttribute(newModuleName);
-				moduleResource.CreateAttribute(newModuleCount);
+				moduleResource.CreateAttribute(newModuleVersionType);
 
 				mResListModules.AddChildResource(moduleResource);
 			}
@@ -299,8 +299,8 @@ namespace Ixvera.Ctlrsvc.Config2
 			IResource moduleResource = mResListModules.GetChildResourceByAttributeValue(Rem.ATTR_MODULE_NAME, moduleName, out retval);
 			if (retval && (moduleResource.HasChildResource((int)Rem.RES_LIST_OUTPUT_OPTIONS)))
 			{
-				IResource outoutOptionsResource = moduleResource.GetChildResource((int)Rem.RES_LIST_OUTPUT_OPTIONS);
-				outputDevice = outoutOptionsResource.GetChildResourceByAttributeValue((int)Rem.ATTR_OUTPUT_DEVICE_NAME, outputTrayName, out resfound);
+				IResource outputOptionsResource = moduleResource.GetChildResource((int)Rem.RES_LIST_OUTPUT_OPTIONS);
+				outputDevice = outputOptionsResource.GetChildResourceByAttributeValue((int)Rem.ATTR_OUTPUT_DEVICE_NAME, outputTrayName, out resfound);
 				Dus.Trace2("GetOutputDevice: device: " + outputDevice + " found for module: " + moduleName + "and output: " + outputTrayName);
 			}
 		}
@@ -313,24 +313,24 @@ namespace Ixvera.Ctlrsvc.Config2
 			IResource moduleResource = mResListModules.GetChildResourceByAttributeValue(Rem.ATTR_MODULE_NAME, moduleName, out retval);
 			if (!retval)
 			{
-				ResourceProperties newOutputOptionAttributes = new ResourceProperties
+				ResourceProperties newModuleProperties = new ResourceProperties
 				{
 					Backup = BackupType.NONE,
 					Temporary = false,
 					Access = AccessType.CLIENT_WRITE
 				};
 
-				moduleResource = mResListModules.CreateChildResource((int) Rem.RES_MODULE, newOutputOptionAttributes, out retval);
+				moduleResource = mResListModules.CreateChildResource((int) Rem.RES_MODULE, newModuleProperties, out retval);
 				var newModuleName = new AttributeItem {Id = (int) Rem.ATTR_MODULE_NAME};
-				var newModuleCount = new AttributeItem {Id = (int) Rem.ATTR_REM_MODULE_VERSION_TYPE};
+				var newModuleVersionType = new AttributeItem {Id = (int) Rem.ATTR_REM_MODULE_VERSION_TYPE};
 				Dus.Assert(retval, "Failed creating module resource");
 
 				newModuleName.Value = moduleName;
-				newModuleCount.Value = "0";
+				newModuleVersionType.Value = "0";
 
 
 				moduleResource.CreateAttribute(newModuleName);
-				moduleResource.CreateAttribute(newModuleCount);
+				moduleResource.CreateAttribute(newModuleVersionType);
 
 				mResListModules.AddChildResource(moduleResource);
 			}
@@ -396,24 +396,24 @@ namespace Ixvera.Ctlrsvc.Config2
 			IResource moduleResource = mResListModules.GetChildResourceByAttributeValue(Rem.ATTR_MODULE_NAME, moduleName, out retval);
 			if (!retval)
 			{
-				ResourceProperties newOutputOptionAttributes = new ResourceProperties
+				ResourceProperties newModuleProperties = new ResourceProperties
 				{
 					Backup = BackupType.NONE,
 					Temporary = false,
 					Access = AccessType.CLIENT_WRITE
 				};
 
-				moduleResource = mResListModules.CreateChildResource((int) Rem.RES_MODULE, newOutputOptionAttributes, out retval);
+				moduleResource = mResListModules.CreateChildResource((int) Rem.RES_MODULE, newModuleProperties, out retval);
 				AttributeItem newModuleName = new AttributeItem {Id = (int) Rem.ATTR_MODULE_NAME};
-				AttributeItem newModuleCount = new AttributeItem {Id = (int) Rem.ATTR_REM_MODULE_VERSION_TYPE};
+				AttributeItem newModuleVersionType = new AttributeItem {Id = (int) Rem.ATTR_REM_MODULE_VERSION_TYPE};
 				Dus.Assert(retval, "Failed creating module resource");
 
 				newModuleName.Value = moduleName;
-				newModuleCount.Value = "0";
+				newModuleVersionType.Value = "0";
 
 
 				moduleResource.CreateAttribute(newModuleName);
-				moduleResource.CreateAttribute(newModuleCount);
+				moduleResource.CreateAttribute(newModuleVersionType);
 
 				mResListModules.AddChildResource(moduleResource);
 			}
@@ -426,7 +426,7 @@ namespace Ixvera.Ctlrsvc.Config2
 			else
 			{
 				bool retVal;
-				ResourceProperties newOutputOptionListProperties = new ResourceProperties
+				ResourceProperties inputListProperties = new ResourceProperties
 				{
 					Backup = BackupType.NONE,
 					Temporary = false,
@@ -435,7 +435,7 @@ namespace Ixvera.Ctlrsvc.Config2
 				};
 
 				inputOptionsResource = moduleResource.CreateChildResource((int)Rem.RES_LIST_INPUTS,
-					newOutputOptionListProperties, out retVal);
+					inputListProperties, out retVal);
 				Dus.Assert(retVal, "Failed creating RES_LIST_INPUTS");
 				moduleResource.AddChildResource(inputOptionsResource);
 			}
@@ -449,7 +449,7 @@ namespace Ixvera.Ctlrsvc.Config2
 			{
 
 				bool retVal;
-				ResourceProperties newOutputDeviceProperties = new ResourceProperties
+				ResourceProperties inputTrayProperties = new ResourceProperties
 				{
 					Backup = BackupType.NONE,
 					Temporary = false,
@@ -457,13 +457,13 @@ namespace Ixvera.Ctlrsvc.Config2
 				};
 
 				inputTray = inputOptionsResource.CreateChildResource((int)Rem.RES_INPUTTRAY,
-					newOutputDeviceProperties, out retVal);
+					inputTrayProperties, out retVal);
 				Dus.Assert(retVal, "Failed creating RES_INPUTTRAY");
 
-				AttributeItem outputDeviceNameAttr = new AttributeItem();
-				outputDeviceNameAttr.Id = (int)Rem.ATTR_OUTPUT_DEVICE_NAME;
-				outputDeviceNameAttr.Value = inputTrayName;
-				inputTray.CreateAttribute(outputDeviceNameAttr);
+				AttributeItem inputTrayNameAttr = new AttributeItem();
+				inputTrayNameAttr.Id = (int)Rem.ATTR_OUTPUT_DEVICE_NAME;
+				inputTrayNameAttr.Value = inputTrayName;
+				inputTray.CreateAttribute(inputTrayNameAttr);
 
 				inputOptionsResource.AddChildResource(inputTray);
 			}
