@@ -47,7 +47,7 @@ namespace Ixvera.IFace.Persisti
 	}
 
 	// Attribute ids (Id, Name, Present, Enabled, Val) and child resource ids (Type, Children, ListResources)
-	// of the engine's resource lists; Id, Present and Enabled are also read by their numbers 76, 228 and 92.
+	// of the engine's resource lists.
 	public enum eAttributes { Id = 76, Name = 77, Present = 228, Enabled = 92, Val = 78, Type = 50, Children = 51, ListResources = 52 }
 
 	public enum eInputUnitIds { eInserterTray1 = 5, eInserterTray2 = 6 }

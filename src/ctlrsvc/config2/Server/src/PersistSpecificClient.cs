@@ -25,43 +25,43 @@ namespace Ixvera.Ctlrsvc.Config2
 			mResListPaperInputModules = mPersistServerSession.GetResourceByPath("RES_CTLRSVC_SETTINGS/RES_LIST_PAPER_INPUT_MODULES", out success);
 		}
 #region helper methods
-		protected bool isPresentAndEnabled(IResource resource, int attrId)
+		protected bool isPresentAndEnabled(IResource resource, int inputId)
 		{
 			bool found;
 			bool bresult = false;
-			IResource tmp = resource.GetChildResourceByAttributeValue(76, attrId.ToString(), out found);
+			IResource input = resource.GetChildResourceByAttributeValue((int)eAttributes.Id, inputId.ToString(), out found);
 			if (found)
-				bresult = (tmp.GetBooleanAttribute(228) && tmp.GetBooleanAttribute(92));
+				bresult = (input.GetBooleanAttribute((int)eAttributes.Present) && input.GetBooleanAttribute((int)eAttributes.Enabled));
 			return (bresult);
 		}
 
-		protected bool isPresent(IResource resource, int attrId)
+		protected bool isPresent(IResource resource, int inputId)
 		{
 			bool found;
 			bool bresult = false;
-			IResource tmp = resource.GetChildResourceByAttributeValue(76, attrId.ToString(), out found);
+			IResource input = resource.GetChildResourceByAttributeValue((int)eAttributes.Id, inputId.ToString(), out found);
 			if (found)
-				bresult = tmp.GetBooleanAttribute(228);
+				bresult = input.GetBooleanAttribute((int)eAttributes.Present);
 			return (bresult);
 		}
-		protected void setPresentAndEnabled(IResource resource, int attrId, bool present)
+		protected void setPresentAndEnabled(IResource resource, int inputId, bool present)
 		{
 			bool found;
-			IResource tmp = resource.GetChildResourceByAttributeValue(76, attrId.ToString(), out found);
+			IResource input = resource.GetChildResourceByAttributeValue((int)eAttributes.Id, inputId.ToString(), out found);
 			if (found)
 			{
-				tmp.SetBooleanAttribute(228, present);
-				tmp.SetBooleanAttribute(92, present);
+				input.SetBooleanAttribute((int)eAttributes.Present, present);
+				input.SetBooleanAttribute((int)eAttributes.Enabled, present);
 			}
 		}
 
-		protected void setPresent(IResource resource, int attrId, bool present)
+		protected void setPresent(IResource resource, int inputId, bool present)
 		{
 			bool found;
-			IResource tmp = resource.GetChildResourceByAttributeValue(76, attrId.ToString(), out found);
+			IResource input = resource.GetChildResourceByAttributeValue((int)eAttributes.Id, inputId.ToString(), out found);
 			if (found)
 			{
-				tmp.SetBooleanAttribute(228, present);
+				input.SetBooleanAttribute((int)eAttributes.Present, present);
 			}
 		}
 

@@ -283,7 +283,7 @@ namespace Ixvera.Ctlrsvc.Config2
 			IFace.Persisti.IResource resBstModification = mPersistServerSession.GetResourceByPath("RES_CTLRSVC_SETTINGS/RES_SYSTEMCONFIG/RES_BST_MODIFICATION", out bCorrect);
 			int iBstModificationType = resBstModification.GetIntAttribute((int)IFace.Persisti.eAttributes.Id);
 			bool bIsEnabledBstModification = resBstModification.GetBooleanAttribute((int)IFace.Persisti.eAttributes.Enabled);
-			bool bIsBst_iHC_MinTheMiddle = 0x0D == iBstModificationType && bIsEnabledBstModification;
+			bool bIsBst_iHCM_InTheMiddle = 0x0D == iBstModificationType && bIsEnabledBstModification;
 
 
 			// get the device holder of the OFI configuration
@@ -292,7 +292,7 @@ namespace Ixvera.Ctlrsvc.Config2
 				.GetChildResourceByAttributeValue((int)IFace.Persisti.eAttributes.Name, "ofiConfiguration", out bCorrect).GetChildResource((int)IFace.Persisti.eAttributes.Children);
 
 			// get number of PIMs
-			IFace.Persisti.IResource resPim1Index = resMachines
+			IFace.Persisti.IResource resPimCount = resMachines
 				.GetChildResource((int)IFace.Persisti.eAttributes.ListResources)
 				.GetChildResourceByAttributeValue((int)IFace.Persisti.eAttributes.Name, "paperInput", out bCorrect).GetChildResource((int)IFace.Persisti.eAttributes.Type)
 				.GetChildResourceByAttributeValue((int)IFace.Persisti.eAttributes.Name, "nof_pimmods_cfg", out bCorrect).GetChildResource((int)IFace.Persisti.eAttributes.Children)
@@ -325,7 +325,7 @@ namespace Ixvera.Ctlrsvc.Config2
 
 			Dus.Assert(0 < iPimCount && 4 > iPimCount, "number of PIMSs should be between 1 and 3", "DUS");
 
-			resPim1Index.SetIntAttribute((int)IFace.Persisti.eAttributes.Val, iPimCount);
+			resPimCount.SetIntAttribute((int)IFace.Persisti.eAttributes.Val, iPimCount);
 
 			// update roll feeder presence
 			bool bRollFeederPresence = mResListInputs.GetChildResourceByAttributeValue((int)IFace.Persisti.eAttributes.Id, "91", out bCorrect).GetBooleanAttribute((int)IFace.Persisti.eAttributes.Present);
@@ -364,7 +364,7 @@ namespace Ixvera.Ctlrsvc.Config2
 				resDeviceHolder.GetChildResourceByAttributeValue((int)IFace.Persisti.eAttributes.Id, (iMachineCounter++).ToString(), out bCorrect).SetIntAttribute((int)IFace.Persisti.eAttributes.Val, (int)IFace.Persisti.eOfiConfigIds.eSlitterInOLF);
 
 			}
-			if (!bIsBst_iHC_MinTheMiddle)
+			if (!bIsBst_iHCM_InTheMiddle)
 			{
 
 				if (mPersistClient.GetModulePresent("PuncherFolder") && mPersistClient.GetModulePresent("PuncherFolder_Punchkit_ROW"))
@@ -390,7 +390,7 @@ namespace Ixvera.Ctlrsvc.Config2
 			}
 
 			// this is only reached, if BST / iHC are in the middle, reset order of DEVICE_ID_HCM and DEVICE_ID_HCS2
-			if (bIsBst_iHC_MinTheMiddle)
+			if (bIsBst_iHCM_InTheMiddle)
 			{
 				Dus.Trace2 ("BST case iHCMinTheMiddle is enabled, change order of iHCM and HCS2", "DUS");
 
