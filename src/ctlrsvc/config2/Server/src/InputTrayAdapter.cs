@@ -139,8 +139,8 @@ namespace Ixvera.Ctlrsvc.Config2
             {
                 if (inputTray.mediakind != null)
                 {
-                    var mediakindz = inputTray.mediakind.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                    foreach (var mk in mediakindz)
+                    var mediakindNames = inputTray.mediakind.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                    foreach (var mk in mediakindNames)
                     {
                         mediakind.Add(mString2Mediakind[mk]);
                     }

@@ -4,8 +4,6 @@ using Ixvera.Proglibs.Dus;
 namespace Ixvera.Ctlrsvc.Config2
 {
 	using Ixvera.IFace.Pri2;
-	using Ixvera.IFace.Systemconfig;
-	using Ixvera.Proglibs.Dus;
 
 	public class ConfigModule : Module
 	{

@@ -181,13 +181,13 @@ namespace Ixvera.Ctlrsvc.Config2
 		ExternalFinisherType IPrinterConfig.GetExternalFinisherType()
 		{
 			Dus.Trace3("");
-			return (ExternalFinisherType)persistClient.GetExternalFinisherType();	
+			return persistClient.GetExternalFinisherType();	
 		}
 		
 		ExternalSheetFinisherType IPrinterConfig.GetExternalSheetFinisherType()
 		{
 			Dus.Trace3("");
-			return (ExternalSheetFinisherType)persistClient.GetExternalSheetFinisherType();	
+			return persistClient.GetExternalSheetFinisherType();	
 		}
 		
 		bool IPrinterConfig.GetFillStackToMinLevel()
@@ -333,9 +333,9 @@ namespace Ixvera.Ctlrsvc.Config2
 		List<SizesPerResolution> IPrinterConfig.GetSupportedBitmapSize(PrintingMode printingMode)
 		{
 			Dus.Trace3("");
-			Module_Type jdf_module = ConfigServer.Instance.GetPrinterModule();
+			Module_Type printerModule = ConfigServer.Instance.GetPrinterModule();
 			bool longSheetsEnabled = persistClient.GetLongSheetSupportEnabled();
-			var filteredImageableSizes = jdf_module.ImageableSizes.Select( imsize => new
+			var filteredImageableSizes = printerModule.ImageableSizes.Select( imsize => new
 			{
 				imsize,
 				imsizelongsheets = imsize.longSheets != null ? imsize.longSheets.Equals("true", StringComparison.OrdinalIgnoreCase) : false
@@ -383,9 +383,9 @@ namespace Ixvera.Ctlrsvc.Config2
 		Sizes IPrinterConfig.GetSupportedPrintSize(PrintingMode printingMode) 
 		{
 			Dus.Trace3("");
-			Module_Type jdf_module = ConfigServer.Instance.GetPrinterModule();	
+			Module_Type printerModule = ConfigServer.Instance.GetPrinterModule();	
 			bool longSheetsEnabled = persistClient.GetLongSheetSupportEnabled();		
-			var filteredPrintSizes = jdf_module.PrintSizes.Select( printSize => new
+			var filteredPrintSizes = printerModule.PrintSizes.Select( printSize => new
 			{
 				printSize,
 				psizelongsheets = printSize.longSheets != null ? printSize.longSheets.Equals("true", StringComparison.OrdinalIgnoreCase) : false
@@ -449,7 +449,7 @@ namespace Ixvera.Ctlrsvc.Config2
 		ThinLineControl IPrinterConfig.GetThinLineControl() 
 		{
 			Dus.Trace3("");
-			return (ThinLineControl)persistClient.GetThinLineControl();
+			return persistClient.GetThinLineControl();
 		}
 		
 		void IPrinterConfig.GetVersion(out int versionNumber, out int releaseNumber, out int levelNumber, out int patchNumber) 

@@ -44,11 +44,11 @@ namespace Ixvera.Ctlrsvc.Config2 {
     Sizes IScannerConfig.GetSupportedScanSizeAdf() {
       Dus.Trace1("GetSupportedScanSizeAdf");
       Sizes s = new Sizes();
-      Module_Type platen = ConfigServer.Instance.GetAdfModule();
-      s.MinX = int.Parse(platen.minX);
-      s.MaxX = int.Parse(platen.maxX);
-      s.MinZ = int.Parse(platen.minZ);
-      s.MaxZ = int.Parse(platen.maxZ);
+      Module_Type adf = ConfigServer.Instance.GetAdfModule();
+      s.MinX = int.Parse(adf.minX);
+      s.MaxX = int.Parse(adf.maxX);
+      s.MinZ = int.Parse(adf.minZ);
+      s.MaxZ = int.Parse(adf.maxZ);
       return s;
     }
   }

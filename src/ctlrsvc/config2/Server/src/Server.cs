@@ -1061,7 +1061,7 @@ namespace Ixvera.Ctlrsvc.Config2
             using (mActiveObject.Lock())
             {
                 List<IModule> retVal = new List<IModule>();
-                var myList = from myName in mConfigMain.GetAllModules() orderby myName.name select myName;
+                var myList = from module in mConfigMain.GetAllModules() orderby module.name select module;
 
                 foreach (Module_Type module in myList)
                 {
@@ -1078,7 +1078,7 @@ namespace Ixvera.Ctlrsvc.Config2
             using (mActiveObject.Lock())
             {
                 List<IModule> retVal = new List<IModule>();
-                var myList = from myName in mConfigMain.GetAllModules() orderby myName.name select myName;
+                var myList = from module in mConfigMain.GetAllModules() orderby module.name select module;
 
                 foreach (Module_Type module in myList)
                 {
@@ -1106,7 +1106,7 @@ namespace Ixvera.Ctlrsvc.Config2
             using (mActiveObject.Lock())
             {
                 List<IOutputTray> retVal = new List<IOutputTray>();
-                var myList = from myName in mConfigMain.GetAllOutputTrays() orderby myName.name select myName;
+                var myList = from outputTray in mConfigMain.GetAllOutputTrays() orderby outputTray.name select outputTray;
 
                 foreach (OutputTray_Type outputTray in myList)
                 {
@@ -1122,7 +1122,7 @@ namespace Ixvera.Ctlrsvc.Config2
             using (mActiveObject.Lock())
             {
                 List<IOutputTray> retVal = new List<IOutputTray>();
-                var myList = from myName in mConfigMain.GetAvailableOutputTrays() orderby myName.name select myName;
+                var myList = from outputTray in mConfigMain.GetAvailableOutputTrays() orderby outputTray.name select outputTray;
 
                 foreach (OutputTray_Type outputTray in myList)
                 {
@@ -1138,7 +1138,7 @@ namespace Ixvera.Ctlrsvc.Config2
             using (mActiveObject.Lock())
             {
                 List<IInputTray> retVal = new List<IInputTray>();
-                var myList = from myName in mConfigMain.GetAvailableInputTrays() orderby myName.name select myName;
+                var myList = from inputTray in mConfigMain.GetAvailableInputTrays() orderby inputTray.name select inputTray;
 
                 foreach (InputTray_Type inputTray in myList)
                 {
@@ -1154,7 +1154,7 @@ namespace Ixvera.Ctlrsvc.Config2
             using (mActiveObject.Lock())
             {
                 List<IInputTray> retVal = new List<IInputTray>();
-                var myList = from myName in mConfigMain.GetAllInputTrays() orderby myName.name select myName;
+                var myList = from inputTray in mConfigMain.GetAllInputTrays() orderby inputTray.name select inputTray;
 
                 foreach (InputTray_Type inputTray in myList)
                 {
@@ -1448,12 +1448,12 @@ namespace Ixvera.Ctlrsvc.Config2
             Dus.Trace3("");
             using (mActiveObject.Lock())
             {
-                var wastebin = from myMri in mConfigMain.GetAvailableWasteBins() orderby myMri.name select myMri;
+                var wastebin = from bin in mConfigMain.GetAvailableWasteBins() orderby bin.name select bin;
                 List<IWasteBin> retVal = new List<IWasteBin>();
 
-                foreach (WasteBin_Type obj in wastebin)
+                foreach (WasteBin_Type wasteBin in wastebin)
                 {
-                    retVal.Add(new WasteBinAdapter(obj));
+                    retVal.Add(new WasteBinAdapter(wasteBin));
                 }
                 return retVal;
             }

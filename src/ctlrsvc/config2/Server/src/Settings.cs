@@ -1216,8 +1216,8 @@ namespace Ixvera.Ctlrsvc.Config2
 
 		private int GetCanonStackerStaplerMaximumStapledSheets(string outputTray) {
 			var trayName = GetTrayOutputTrayFullName(outputTray);
-			var outpuTray = FindFirstOutputTray(trayName);
-			return mPersistClient.GetPreferredMaxSheetsInStapledSet(outpuTray.GetModule().GetModuleName(), trayName);
+			var stackerTray = FindFirstOutputTray(trayName);
+			return mPersistClient.GetPreferredMaxSheetsInStapledSet(stackerTray.GetModule().GetModuleName(), trayName);
 
 		}
 
@@ -1230,8 +1230,8 @@ namespace Ixvera.Ctlrsvc.Config2
 			// a W1B has no upper tray: its "UpperTray" reads the lower tray, and is not written over it
 			if (trayName == "StackerStaplerAK_UpperTray" || trayName == "StackerStaplerW1_UpperTray" || (outputTray == "UpperTray" && IsStackerStaplerW1BPresent()))
 				return;
-			var outpuTray = FindFirstOutputTray(trayName);
-			mPersistClient.SetPreferredMaxSheetsInStapledSet(outpuTray.GetModule().GetModuleName(), trayName, maxSheetsInStaple);
+			var stackerTray = FindFirstOutputTray(trayName);
+			mPersistClient.SetPreferredMaxSheetsInStapledSet(stackerTray.GetModule().GetModuleName(), trayName, maxSheetsInStaple);
 		}
 
 		private void SetCanonStackerStaplerMaximumStapledSheetsLowerTray(int maxSheetsInStaple) {
@@ -1352,26 +1352,26 @@ namespace Ixvera.Ctlrsvc.Config2
 
 		private string Convert2CplusPlusString(string enumName, string enumItem) {
 			var enumNameCplus = enumName.ToUpper();
-			IDictionary<string, string> mConfigInconsistency = new Dictionary<string, string>
+			IDictionary<string, string> configInconsistencies = new Dictionary<string, string>
 			{
 				{"EXTERNALFINISHERTYPE_BLM3550", "EXTERNALFINISHERTYPE_BLM35_50"},
 			};
 
-			StringBuilder enumItemCpluscpluscore = new StringBuilder();
+			StringBuilder enumItemCplusplus = new StringBuilder();
 
 			foreach (char c in enumItem)
 			{
-				if (Char.IsUpper(c) && enumItemCpluscpluscore.Length > 0)
+				if (Char.IsUpper(c) && enumItemCplusplus.Length > 0)
 				{
-					enumItemCpluscpluscore.Append('_');
+					enumItemCplusplus.Append('_');
 				}
-				enumItemCpluscpluscore.Append(c);
+				enumItemCplusplus.Append(c);
 			}
 
-			string enumCplusToken = enumNameCplus + "_" + enumItemCpluscpluscore.ToString().ToUpper();
-			if (mConfigInconsistency.ContainsKey(enumCplusToken))
+			string enumCplusToken = enumNameCplus + "_" + enumItemCplusplus.ToString().ToUpper();
+			if (configInconsistencies.ContainsKey(enumCplusToken))
 			{
-				enumCplusToken = mConfigInconsistency[enumCplusToken];
+				enumCplusToken = configInconsistencies[enumCplusToken];
 			}
 			return enumCplusToken;
 		}
@@ -1532,10 +1532,10 @@ namespace Ixvera.Ctlrsvc.Config2
 			return EngineGenerationDictionary[engineGeneration];
 		}
 
-		private void SetEngineGenerationSetting(int s) {
-			var _engineGenerationDictionary = EngineGenerationDictionary.ToDictionary(x => x.Value, x => x.Key);
-			Dus.Assert(_engineGenerationDictionary.ContainsKey(s),$"Setting value translation to engine generation failed [{s}]");
-			mPrinterConfig.SetEngineGenerationType(_engineGenerationDictionary[s]);
+		private void SetEngineGenerationSetting(int settingValue) {
+			var settingToEngineGeneration = EngineGenerationDictionary.ToDictionary(x => x.Value, x => x.Key);
+			Dus.Assert(settingToEngineGeneration.ContainsKey(settingValue),$"Setting value translation to engine generation failed [{settingValue}]");
+			mPrinterConfig.SetEngineGenerationType(settingToEngineGeneration[settingValue]);
 		}
 
 		private void DetermineConfigTypeAutomatically() {
