@@ -45,18 +45,18 @@ namespace Config2.Tests
 		{
 			string folder = Path.Combine(Environment.GetEnvironmentVariable("OCETEMP"), "licence-test");
 			Directory.CreateDirectory(folder);
-			string text = Path.Combine(folder, "licence.WibuCmRaU");
-			File.WriteAllText(text, "not a licence");
+			string licenceFile = Path.Combine(folder, "licence.WibuCmRaU");
+			File.WriteAllText(licenceFile, "not a licence");
 			string zip = Path.Combine(folder, "licences.zip");
 			File.Delete(zip);
 			using (var archive = new Ionic.Zip.ZipFile())
 			{
-				archive.AddFile(text, "");
+				archive.AddFile(licenceFile, "");
 				archive.Save(zip);
 			}
 
 			Assert.Equal(LicenseInstallResult.error_io, mLicences.SetLicenseFile(Path.Combine(folder, "missing.zip")));
-			Assert.NotEqual(LicenseInstallResult.success, mLicences.SetLicenseFile(text));
+			Assert.NotEqual(LicenseInstallResult.success, mLicences.SetLicenseFile(licenceFile));
 			Assert.NotEqual(LicenseInstallResult.success, mLicences.SetLicenseFile(zip));
 
 			Assert.Equal("", mLicences.GetLicenseContainerId());

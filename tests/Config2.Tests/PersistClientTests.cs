@@ -25,7 +25,7 @@ namespace Config2.Tests
 			var client = Connect();
 			Assert.Equal(FamilyType.FamilyTypeSeneca, client.GetFamilyType());
 			Assert.Equal(ProductName.SenecaSpeed110, client.GetProductName());
-			Assert.Equal(Ixvera.Ctlrsvc.Config2.ConfigLicenseType.Codemeter, client.GetProductLicenseType());
+			Assert.Equal(ConfigLicenseType.Codemeter, client.GetProductLicenseType());
 			Assert.False(client.IsVirtualSystem());
 			// the VPxxxE client derives the paper input modules from the engine's inputs
 			Assert.True(client.GetModulePresent("PIM1"));
